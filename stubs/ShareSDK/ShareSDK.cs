@@ -1,0 +1,57 @@
+// Stands in for ShareSDK's Unity plug-in (cn.sharesdk.unity3d): a share is recorded in Posts and answered through shareHandler.
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+namespace cn.sharesdk.unity3d
+{
+    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
+    public enum ContentType { Auto = 0, Text = 1, Image = 2, Webpage = 4 }
+    public enum PlatformType { SinaWeibo = 1, QQ = 24, WeChat = 22, WeChatMoments = 23, WeChatFavorites = 37 }
+
+    public class ShareContent
+    {
+        public string Title, Text, ImagePath, Url;
+        public int ShareType;
+        public void SetTitle(string title) { Title = title; }
+        public void SetText(string text) { Text = text; }
+        public void SetImagePath(string imagePath) { ImagePath = imagePath; }
+        public void SetUrl(string url) { Url = url; }
+        public void SetShareType(int shareType) { ShareType = shareType; }
+    }
+
+    public class ShareSDK : MonoBehaviour
+    {
+        public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
+
+        public class Post
+        {
+            public int ReqID;
+            public PlatformType Platform;
+            public ShareContent Content;
+            public ResponseState State;
+        }
+
+        // Every share made, for the host and tests to read.
+        public static readonly List<Post> Posts = new List<Post>();
+        static int lastReqID;
+
+        public EventHandler shareHandler;
+
+        // The share succeeds when the image it names exists.
+        public int ShareContent(PlatformType platform, ShareContent content)
+        {
+            Post p = new Post();
+            p.ReqID = ++lastReqID;
+            p.Platform = platform;
+            p.Content = content;
+            p.State = !string.IsNullOrEmpty(content.ImagePath) && File.Exists(content.ImagePath) ? ResponseState.Success : ResponseState.Fail;
+            Posts.Add(p);
+            Hashtable data = new Hashtable();
+            if (p.State == ResponseState.Fail) data["error_msg"] = "image not found: " + content.ImagePath;
+            if (shareHandler != null) shareHandler(p.ReqID, p.State, platform, data);
+            return p.ReqID;
+        }
+    }
+}
