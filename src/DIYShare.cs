@@ -26,6 +26,11 @@ public class DIYShare : MonoBehaviour
         StartCoroutine("GetPanoramicImages");
     }
 
+    public void Screenshot_Click()
+    {
+        StartCoroutine("GetImage");
+    }
+
     IEnumerator GetImage()
     {
         UIWindow.SetActive(false);

@@ -197,9 +197,9 @@ public class JSQController : MonoBehaviour
                                 //地板的数量需要整数（向上舍入）
                                 if (sum%1>0)
                                 {
-                                    // Any fractional part is rounded up; 33.33 becomes 34.33, and
-                                    // the "0" format then prints "34".
-                                    sum++;
+                                    // Any fractional part is rounded up once; 33.6 becomes 34,
+                                    // which the "0" format prints as it is.
+                                    sum = Mathf.CeilToInt(sum);
                                 }
 
                                 floorSumText.text = sum.ToString("0");
@@ -332,7 +332,7 @@ public class JSQController : MonoBehaviour
                                         float sum = (Proprietors - door_window_total) / (wall_height / 1000 * (wall_width / 1000));
                                         if (sum % 1 > 0)
                                         {
-                                            sum++;
+                                            sum = Mathf.CeilToInt(sum);
                                         }
                                         wallSumText.text = sum.ToString("0");
                                         //计算价格

@@ -71,6 +71,7 @@ public class ShareController : MonoBehaviour
 	
 	void Start () 
 	{
+		ssdk.shareHandler = ShareResultHandler;
 		CreatShareLogo ();
 	}
 

@@ -17,15 +17,14 @@ public class TextVertical : MonoBehaviour
     public void SetVerticalText(string text)
     {
         string VerticalText = string.Empty;
-        // Reads the component's current text, not the text parameter, so the argument has no
-        // effect.
-        for (int i = 0; i < this.GetComponent<UnityEngine.UI.Text>().text.Length; i++)
+        // Lays out the text argument and shows it in the component.
+        for (int i = 0; i < text.Length; i++)
         {
             // No newline after the last character; "ab" becomes "a\nb". Empty text stays empty.
-            if (i != this.GetComponent<UnityEngine.UI.Text>().text.Length - 1)
-                VerticalText += this.GetComponent<UnityEngine.UI.Text>().text.Substring(i, 1) + "\n";
+            if (i != text.Length - 1)
+                VerticalText += text.Substring(i, 1) + "\n";
             else
-                VerticalText += this.GetComponent<UnityEngine.UI.Text>().text.Substring(i, 1);
+                VerticalText += text.Substring(i, 1);
         }
 
         this.GetComponent<UnityEngine.UI.Text>().text = VerticalText;

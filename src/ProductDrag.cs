@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Hands drags on a list item to the list's ScrollRect, so the list scrolls under the item.
+/// </summary>
+public class ProductDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+{
+	public ScrollRect ParentScrollRect;
+
+	public void OnBeginDrag(PointerEventData eventData)
+	{
+		if (ParentScrollRect != null)
+		{
+			ParentScrollRect.OnBeginDrag(eventData);
+		}
+	}
+
+	public void OnDrag(PointerEventData eventData)
+	{
+		if (ParentScrollRect != null)
+		{
+			ParentScrollRect.OnDrag(eventData);
+		}
+	}
+
+	public void OnEndDrag(PointerEventData eventData)
+	{
+		if (ParentScrollRect != null)
+		{
+			ParentScrollRect.OnEndDrag(eventData);
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+/// <summary>
+/// Paged product grid of the catalogue; a slot is a Button named after its product id, holding
+/// "Image" (RawImage) and "Name" (Text).
+/// </summary>
+public class ProductPage : PageListBase
+{
+	public delegate void ItemClickEventHandler(Button Btn);
+	public event ItemClickEventHandler Item_Click;
+
+	void Awake()
+	{
+		for (int i = 0; i < GameObjectItems.Length; i++)
+		{
+			Button btn = GameObjectItems[i].GetComponent<Button>();
+			btn.onClick.AddListener(delegate()
+			{
+				if (Item_Click != null)
+				{
+					Item_Click(btn);
+				}
+			});
+		}
+	}
+
+	public override void ClearItem(GameObject Item)
+	{
+		Item.SetActive(false);
+		Item.name = "object";
+		Item.transform.Find("Image").GetComponent<RawImage>().texture = null;
+	}
+
+	public override void SetPageOrItems(ArrayList Items)
+	{
+		StartCoroutine("ILoadItems", Items);
+	}
+
+	IEnumerator ILoadItems(ArrayList Items)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			ProductInformation temp = (ProductInformation)Items[i];
+			GameObject slot = GameObjectItems[i];
+			slot.name = temp.Product_ID;
+			slot.transform.Find("Name").GetComponent<Text>().text = temp.Product_Name;
+			slot.SetActive(true);
+
+			// Product_Path is already a "file://" URL.
+			WWW LoadTexture = new WWW(temp.Product_Path);
+			yield return LoadTexture;
+			if (string.IsNullOrEmpty(LoadTexture.error))
+			{
+				slot.transform.Find("Image").GetComponent<RawImage>().texture = LoadTexture.texture;
+			}
+		}
+		Resources.UnloadUnusedAssets();
+	}
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using System.Collections;
+using System.IO;
+
+/// <summary>
+/// Paged scene list of PeiZhuan; clicking a slot (its Button) opens the scene.
+/// A slot holds "Image" (RawImage), "Number" (Text), "Tour" (720 mark) and "Down" (not downloaded mark).
+/// </summary>
+public class ScenePage : PageListBase
+{
+	/// <summary>
+	/// "AllScene" or "DownLoad" (downloaded scenes only).
+	/// </summary>
+	[System.NonSerialized]
+	public string Type = "AllScene";
+
+	void Awake()
+	{
+		for (int i = 0; i < GameObjectItems.Length; i++)
+		{
+			GameObject slot = GameObjectItems[i];
+			slot.GetComponent<Button>().onClick.AddListener(delegate()
+			{
+				Scene_Click(slot);
+			});
+		}
+	}
+
+	public override void ClearItem(GameObject Item)
+	{
+		Item.SetActive(false);
+		Item.name = "object";
+		Item.transform.Find("Image").GetComponent<RawImage>().texture = null;
+	}
+
+	public override void SetPageOrItems(ArrayList Items)
+	{
+		StartCoroutine("ILoadItems", Items);
+	}
+
+	IEnumerator ILoadItems(ArrayList Items)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			SceneInformation temp = (SceneInformation)Items[i];
+			GameObject slot = GameObjectItems[i];
+			slot.name = temp.Scene_ID;
+			slot.transform.Find("Number").GetComponent<Text>().text = temp.Scene_Number;
+			slot.transform.Find("Tour").gameObject.SetActive(temp.Istour == "1");
+			slot.transform.Find("Down").gameObject.SetActive(Type == "AllScene" && !File.Exists(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path));
+			slot.SetActive(true);
+
+			// scene_image is a path under the app's file folder, like scene_path.
+			WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Image));
+			yield return LoadTexture;
+			if (string.IsNullOrEmpty(LoadTexture.error))
+			{
+				slot.transform.Find("Image").GetComponent<RawImage>().texture = LoadTexture.texture;
+			}
+		}
+		Resources.UnloadUnusedAssets();
+	}
+
+	void Scene_Click(GameObject slot)
+	{
+		SceneInformation temp = (SceneInformation)Items[GetIndexInItems(slot)];
+		string path = GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path;
+		if (!File.Exists(path))
+		{
+			UguiMessageBox.Show("Message", "This scene is not downloaded yet, download it now?", UguiMessageButtonStyle.OkAndCanel, Ubtn =>
+			{
+				if (Ubtn == UguiMessageButton.Ok)
+				{
+					DownSceneController.Init.ShowDownSceneList();
+				}
+			});
+			return;
+		}
+		// Only one scene bundle is kept loaded.
+		if (PeiZhuanController.SceneTemp != null)
+		{
+			PeiZhuanController.SceneTemp.Unload(false);
+		}
+		PeiZhuanController.SceneTemp = AssetBundle.LoadFromFile(path);
+		if (PeiZhuanController.SceneTemp == null)
+		{
+			UguiMessageBox.Show("Message", "The scene file is damaged, please download it again");
+			return;
+		}
+		SendMessageToServer.SendSceneMessage(temp.Scene_ID);
+		SceneManager.LoadScene(Path.GetFileNameWithoutExtension(PeiZhuanController.SceneTemp.GetAllScenePaths()[0]));
+	}
+}
