@@ -42,7 +42,10 @@ public static class Player
 				return "";
 			case "type":
 				Need(words, 2);
-				Get<InputField>(words[1]).text = words.Length > 2 ? words[2] : string.Empty;
+				InputField field = Get<InputField>(words[1]);
+				field.text = words.Length > 2 ? words[2] : string.Empty;
+				// Leaving the field ends the edit.
+				field.onEndEdit.Invoke(field.text);
 				break;
 			case "toggle":
 				Need(words, 3);
@@ -290,6 +293,9 @@ public static class Player
 					output.Append(full).Append(": image ").Append(image.sprite.rect.width).Append('x').Append(image.sprite.rect.height).Append('\n');
 				if (raw != null && raw.texture != null)
 					output.Append(full).Append(": image ").Append(raw.texture.width).Append('x').Append(raw.texture.height).Append('\n');
+				Awesomium.Unity.WebUIComponent web = t.GetComponent<Awesomium.Unity.WebUIComponent>();
+				if (web != null && web.IsDocumentReady)
+					output.Append(full).Append(": page ").Append(web.Source.OriginalString).Append('\n');
 			});
 	}
 }

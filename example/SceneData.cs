@@ -14,8 +14,11 @@ using UnityEngine.UI;
 ///   Name : Comp Comp      an object (indented below its parent) with components; "-Name": inactive
 ///   @Comp field=value     below an object: sets its component's field or property. Values: "text",
 ///                         numbers, true/false, enum names, 1,2,3 (Vector, Color), Root/a/b (that object,
-///                         or its component of the field's type; "." itself), lists as a,b,c;
-///                         onClick/onValueChanged=Type.Method or Type.Method(ARG): the Inspector's entry.
+///                         or its component of the field's type; "." itself), lists as a,b,c (a;b;c when items hold commas);
+///                         onClick/onValueChanged/onEndEdit=Type.Method or Type.Method(ARG): the Inspector's entry
+///                         (on the nearest parent holding Type, else the file's first)
+///                         (GameObject.SetActive(Root/a) shows that object); Material: "Shader/Name[:PATH]";
+///                         PATH.png/.jpg below the data folder: a texture resource.
 ///   # comment
 /// </summary>
 public static class Scenes
@@ -39,13 +42,20 @@ public static class Scenes
 			string rel = file.Substring(root.Length).Replace('\\', '/');
 			string ext = Path.GetExtension(rel);
 			rel = rel.Substring(0, rel.Length - ext.Length);
-			List<Node> nodes = ext == ".txt" ? null : Parse(File.ReadAllLines(file));
+			List<Node> nodes = ext == ".scene" || ext == ".prefab" ? Parse(File.ReadAllLines(file)) : null;
 			if (ext == ".scene")
 				StandIn.RegisterScene(rel, delegate { Build(nodes, false); });
 			else if (ext == ".prefab")
 				StandIn.RegisterResource(rel, Build(nodes, true)[0]);
 			else if (ext == ".txt")
 				StandIn.RegisterResource(rel, new TextAsset(File.ReadAllText(file)));
+			else if (ext == ".png" || ext == ".jpg")
+			{
+				Texture2D tex = new Texture2D(2, 2);
+				tex.LoadImage(File.ReadAllBytes(file));
+				tex.name = Path.GetFileName(rel);
+				StandIn.RegisterResource(rel, tex);
+			}
 		}
 	}
 
@@ -54,7 +64,7 @@ public static class Scenes
 		if (types == null)
 		{
 			types = new Dictionary<string, Type>();
-			foreach (Assembly a in new Assembly[] { typeof(LoginController).Assembly, typeof(Scenes).Assembly, typeof(GameObject).Assembly })
+			foreach (Assembly a in new Assembly[] { typeof(LoginController).Assembly, typeof(Scenes).Assembly, typeof(GameObject).Assembly, typeof(Awesomium.Unity.WebUIComponent).Assembly, typeof(cn.sharesdk.unity3d.ShareSDK).Assembly })
 				foreach (Type t in a.GetTypes())
 					if (typeof(Component).IsAssignableFrom(t) && !types.ContainsKey(t.Name))
 						types[t.Name] = t;
@@ -177,15 +187,18 @@ public static class Scenes
 	static void Set(GameObject go, Type type, string member, string value, GameObject[] roots)
 	{
 		Component c = go.GetComponent(type);
-		if (member == "onClick" || member == "onValueChanged")
+		if (member == "onClick" || member == "onValueChanged" || member == "onEndEdit")
 		{
 			InspectorCall call = go.AddComponent<InspectorCall>();
 			call.Event = member;
 			int dot = value.IndexOf('.'), paren = value.IndexOf('(');
 			call.TypeName = value.Substring(0, dot);
 			call.Method = paren < 0 ? value.Substring(dot + 1) : value.Substring(dot + 1, paren - dot - 1);
+			// The nearest parent holding the type, else the file's first.
+			for (Transform t = go.transform; t != null && call.Target == null && call.TypeName != "GameObject"; t = t.parent)
+				call.Target = t.GetComponent(FindType(call.TypeName));
 			foreach (GameObject r in roots)
-				if (call.Target == null)
+				if (call.Target == null && call.TypeName != "GameObject")
 					call.Target = Find(r.transform, FindType(call.TypeName));
 			if (paren >= 0)
 			{
@@ -248,7 +261,7 @@ public static class Scenes
 		if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
 		{
 			Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-			string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
+			string[] parts = value.Length == 0 ? new string[0] : value.Split(value.Contains(";") ? ';' : ',');
 			IList list = t.IsArray ? (IList)Array.CreateInstance(e, parts.Length) : (IList)Activator.CreateInstance(t);
 			for (int i = 0; i < parts.Length; i++)
 			{
@@ -265,6 +278,18 @@ public static class Scenes
 			if (value == "null")
 				return null;
 			GameObject go = Resolve(self, value, roots);
+			// Not an object: a material "Shader/Name[:texture resource]", or a resource (PATH.png).
+			if (go == null && t == typeof(Material))
+			{
+				string[] mt = value.Split(':');
+				Material mat = new Material(Shader.Find(mt[0]));
+				mat.name = mt[0];
+				if (mt.Length > 1)
+					mat.mainTexture = Resources.Load(mt[1]) as Texture;
+				return mat;
+			}
+			if (go == null && t.IsInstanceOfType(Resources.Load(value)))
+				return Resources.Load(value);
 			if (go == null)
 				throw new Exception("no object " + value);
 			return ForParameter(go, t);
@@ -315,12 +340,24 @@ public class InspectorCall : MonoBehaviour
 	{
 		if (Event == "onClick")
 			GetComponent<Button>().onClick.AddListener(Fire);
-		else
+		else if (GetComponent<Toggle>() != null)
 			GetComponent<Toggle>().onValueChanged.AddListener(delegate(bool on) { Fire(); });
+		else if (Event == "onEndEdit")
+			GetComponent<InputField>().onEndEdit.AddListener(delegate(string s) { Fire(); });
+		else if (GetComponent<InputField>() != null)
+			GetComponent<InputField>().onValueChanged.AddListener(delegate(string s) { Fire(); });
+		else
+			GetComponent<Scrollbar>().onValueChanged.AddListener(delegate(float v) { Fire(); });
 	}
 
 	void Fire()
 	{
+		// GameObject.SetActive(PATH): the Inspector's entry that shows that object.
+		if (TypeName == "GameObject")
+		{
+			Arg.SetActive(true);
+			return;
+		}
 		Component target = Target != null ? Target : Player.FindComponent(Scenes.FindType(TypeName));
 		if (target == null)
 			Debug.LogError("InspectorCall: no " + TypeName + " for " + name);

@@ -220,9 +220,8 @@ namespace UnityEngine
 
         internal static void Destroy(Object o)
         {
-            if (!o) return;
-            if (!inFrame) DestroyNow(o);
-            else if (!doomed.Contains(o)) doomed.Add(o);
+            // As in Unity, also when the host's input arrives between frames: at the end of the (next) frame.
+            if (o && !doomed.Contains(o)) doomed.Add(o);
         }
 
         internal static void DestroyNow(Object o)

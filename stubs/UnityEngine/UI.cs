@@ -180,6 +180,36 @@ namespace UnityEngine.UI
         public virtual void OnEndDrag(PointerEventData eventData) { velocity = Vector2.zero; }
     }
 
+    public class HorizontalLayoutGroup : UIBehaviour
+    {
+        public float spacing;
+    }
+
+    // With a HorizontalLayoutGroup beside it: after LateUpdate the width is that of its active children in a row.
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode horizontalFit;
+
+        void LateUpdate()
+        {
+            HorizontalLayoutGroup row = GetComponent<HorizontalLayoutGroup>();
+            if (row == null || horizontalFit == FitMode.Unconstrained) return;
+            RectTransform rt = (RectTransform)transform;
+            float width = 0;
+            int count = 0;
+            for (int i = 0; i < rt.childCount; i++)
+            {
+                RectTransform child = rt.GetChild(i) as RectTransform;
+                if (child == null || !child.gameObject.activeSelf) continue;
+                width += child.sizeDelta.x;
+                count++;
+            }
+            if (count > 1) width += row.spacing * (count - 1);
+            rt.sizeDelta = new Vector2(width, rt.sizeDelta.y);
+        }
+    }
+
     public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100);

@@ -94,6 +94,12 @@ namespace VendorServer
             return r != null && r["code"] == Get(f, "VerificationCode") && r["tel"] == tel ? r : null;
         }
 
+        // A copy of a table's rows (e.g. "open", "click"), so a test can read what the app reported.
+        public List<Row> Rows(string table)
+        {
+            lock (this) return new List<Row>(T(table));
+        }
+
         string[] Act(string a, Dictionary<string, string> f, Dictionary<string, byte[]> files)
         {
             Row u = Find("user", "name", Get(f, "name"));
