@@ -1,5 +1,5 @@
 using System;
-using System.Data;
+using Mono.Data.Sqlite;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -62,14 +62,17 @@ public class ManageTests : AppTest
 		File.Copy(GlobeClass.GetProduct_Path() + "/P1001_b.jpg", dir + "/SceneImage.jpg");
 		File.WriteAllText(dir + "/paving.xml", "<note><paving name=\"Floor\" productnames=\"P1001$P1002$\" zhuanfeng=\"0\" zhuanfengcolor=\"0\" />" +
 			"<paving name=\"Wall\" productnames=\"P1002$\" zhuanfeng=\"1\" zhuanfengcolor=\"2\" /></note>");
-		Type t = Type.GetType("Mono.Data.Sqlite.SqliteConnection, Mono.Data.Sqlite");
-		using (IDbConnection c = (IDbConnection)Activator.CreateInstance(t, "Data Source=" + GlobeClass.GetUser_FilePath() + "/user.db"))
+		using (SqliteConnection c = new SqliteConnection("Data Source=" + GlobeClass.GetUser_FilePath() + "/user.db"))
 		{
 			c.Open();
-			IDbCommand cmd = c.CreateCommand();
-			cmd.CommandText = "INSERT INTO plans (plan_name, scene_number, plan_time) VALUES ('Old1', 'S1', 't'), ('Old2', 'S1', 't'), " +
-				"('Old3', 'S1', 't'), ('Old4', 'S1', 't'), ('Kitchen', 'S002', 'May 2')";
-			cmd.ExecuteNonQuery();
+			foreach (string name in new string[] { "Old1", "Old2", "Old3", "Old4", "Kitchen" })
+			{
+				SqliteCommand cmd = new SqliteCommand("INSERT INTO plans (plan_name, scene_number, plan_time) VALUES (@name, @number, @time)", c);
+				cmd.Parameters.AddWithValue("@name", name);
+				cmd.Parameters.AddWithValue("@number", name == "Kitchen" ? "S002" : "S1");
+				cmd.Parameters.AddWithValue("@time", name == "Kitchen" ? "May 2" : "t");
+				cmd.ExecuteNonQuery();
+			}
 		}
 		Run("toggle Xilie1/Plan on");
 		Shown("List/5/Image: image");
