@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
@@ -29,7 +30,15 @@ public abstract class PageListBase : MonoBehaviour
 	protected int PageIndex = 0;
 	bool IsChanging = false;
 
-	public abstract void ClearItem(GameObject Item);
+	/// <summary>
+	/// Empties a slot: hidden, unnamed and without its "Image" (RawImage) picture.
+	/// </summary>
+	public virtual void ClearItem(GameObject Item)
+	{
+		Item.SetActive(false);
+		Item.name = "object";
+		Item.transform.Find("Image").GetComponent<RawImage>().texture = null;
+	}
 
 	/// <summary>
 	/// Fills the first slots with the items of the page shown.

@@ -26,13 +26,6 @@ public class ProductPage : PageListBase
 		}
 	}
 
-	public override void ClearItem(GameObject Item)
-	{
-		Item.SetActive(false);
-		Item.name = "object";
-		Item.transform.Find("Image").GetComponent<RawImage>().texture = null;
-	}
-
 	public override void SetPageOrItems(ArrayList Items)
 	{
 		StartCoroutine("ILoadItems", Items);
