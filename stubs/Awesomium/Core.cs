@@ -22,9 +22,7 @@ namespace Awesomium.Core
 
     public class WebSession
     {
-        readonly WebPreferences preferences;
-        internal WebSession(WebPreferences preferences) { this.preferences = preferences; }
-        public WebPreferences Preferences { get { return preferences; } }
+        internal WebSession() { }
     }
 
     public static class WebCore
@@ -32,9 +30,8 @@ namespace Awesomium.Core
         static WebConfig config;
         public static bool IsInitialized { get { return config != null; } }
         public static string Version { get { return "1.7 (stand-in)"; } }
-        public static WebConfig Configuration { get { return config; } }
         public static void Initialize(WebConfig configuration) { config = configuration ?? new WebConfig(); }
-        public static WebSession CreateWebSession(WebPreferences prefs) { return new WebSession(prefs ?? new WebPreferences()); }
+        public static WebSession CreateWebSession(WebPreferences prefs) { return new WebSession(); }
     }
 
     public class UrlEventArgs : EventArgs
@@ -48,10 +45,8 @@ namespace Awesomium.Core
     public class LoadingFrameFailedEventArgs : EventArgs
     {
         readonly Uri url;
-        readonly string description;
-        public LoadingFrameFailedEventArgs(Uri url, string description) { this.url = url; this.description = description; }
+        public LoadingFrameFailedEventArgs(Uri url, string description) { this.url = url; }
         public Uri Url { get { return url; } }
-        public string ErrorDescription { get { return description; } }
     }
     public delegate void LoadingFrameFailedEventHandler(object sender, LoadingFrameFailedEventArgs e);
 

@@ -70,8 +70,6 @@ namespace DG.Tweening
                                               z.HasValue ? Lerp(from.z, z.Value, k, snap) : t.localPosition.z);
             });
         }
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) { return DOLocalMove(t, endValue, duration, false); }
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping) { return Move(t, duration, snapping, endValue.x, endValue.y, endValue.z); }
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) { return DOLocalMoveX(t, endValue, duration, false); }
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping) { return Move(t, duration, snapping, endValue, null, null); }
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration) { return DOLocalMoveY(t, endValue, duration, false); }

@@ -7,15 +7,14 @@ using UnityEngine;
 namespace cn.sharesdk.unity3d
 {
     public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
-    public enum ContentType { Auto = 0, Text = 1, Image = 2, Webpage = 4 }
-    public enum PlatformType { SinaWeibo = 1, QQ = 24, WeChat = 22, WeChatMoments = 23, WeChatFavorites = 37 }
+    public enum ContentType { Image = 2, Webpage = 4 }
+    public enum PlatformType { WeChat = 22, WeChatMoments = 23 }
 
     public class ShareContent
     {
         public string Title, Text, ImagePath, Url;
         public int ShareType;
         public void SetTitle(string title) { Title = title; }
-        public void SetText(string text) { Text = text; }
         public void SetImagePath(string imagePath) { ImagePath = imagePath; }
         public void SetUrl(string url) { Url = url; }
         public void SetShareType(int shareType) { ShareType = shareType; }

@@ -9,13 +9,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public abstract class Texture : Object
     {
         public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
         public int anisoLevel = 1;
         public float mipMapBias;
         public abstract int width { get; }
@@ -80,11 +78,6 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) px[(y + j) * w + x + i] = Fit(colors[j * blockWidth + i]);
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return px[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = Fit(color);
@@ -134,13 +127,6 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public byte[] EncodeToPNG()
-        {
-            MemoryStream ms = new MemoryStream();
-            new StbImageWriteSharp.ImageWriter().WritePng(TopDownRgba(), w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
-            return ms.ToArray();
-        }
-
         // Nothing is drawn here, so the frame read (the active render texture, else the screen) is blank.
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 
@@ -158,12 +144,10 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         int w, h;
-        public int depth;
         public static RenderTexture active;
-        public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { w = width; h = height; }
         public override int width { get { return w; } }
         public override int height { get { return h; } }
-        public void Release() { if (active == this) active = null; }
     }
 
     public class Sprite : Object
@@ -216,8 +200,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) { object o; return props.TryGetValue(name, out o) ? o as Texture : null; }
         public void SetColor(string name, Color value) { props[name] = value; }
         public Color GetColor(string name) { object o; return props.TryGetValue(name, out o) ? (Color)o : Color.white; }
-        public void SetFloat(string name, float value) { props[name] = value; }
-        public float GetFloat(string name) { object o; return props.TryGetValue(name, out o) ? (float)o : 0f; }
     }
 
     // The first read of material(s) gives this renderer its own copies, as in Unity.
@@ -254,23 +236,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        static readonly List<Camera> all = new List<Camera>();
-        public Camera() { all.Add(this); }
         public RenderTexture targetTexture;
         public bool orthographic;
         public float orthographicSize = 5f;
-
-        public static Camera main
-        {
-            get
-            {
-                all.RemoveAll(c => c == null);
-                return all.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera");
-            }
-        }
-
-        // Nothing is drawn: the target keeps a blank frame.
-        public void Render() { }
 
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, 0), Vector3.forward); }
     }
@@ -376,10 +344,9 @@ namespace UnityEngine
         DateTime stamp;
         bool playing;
         public float requestedFPS;
-        public int requestedWidth, requestedHeight;
 
         public WebCamTexture() { }
-        public WebCamTexture(int requestedWidth, int requestedHeight) { this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight; }
+        public WebCamTexture(int requestedWidth, int requestedHeight) { }
 
         Texture2D Frame()
         {
@@ -395,7 +362,6 @@ namespace UnityEngine
             return frame;
         }
 
-        public bool isPlaying { get { return playing; } }
         public bool didUpdateThisFrame { get { return playing && Frame() != null; } }
         public int videoRotationAngle { get { return 0; } }
         public bool videoVerticallyMirrored { get { return false; } }

@@ -117,7 +117,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -125,7 +124,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly bool[] held = new bool[3];
-        static readonly int[] downFrame = { -1, -1, -1 }, upFrame = { -1, -1, -1 };
+        static readonly int[] downFrame = { -1, -1, -1 };
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] touches = new Touch[0];
         static Vector3 mouse;
@@ -133,9 +132,7 @@ namespace UnityEngine
         static int EventFrame { get { return StandIn.InFrame ? Time.frameCount : Time.frameCount + 1; } }
 
         public static Vector3 mousePosition { get { return mouse; } }
-        public static bool GetMouseButton(int button) { return held[button]; }
         public static bool GetMouseButtonDown(int button) { return downFrame[button] == Time.frameCount; }
-        public static bool GetMouseButtonUp(int button) { return upFrame[button] == Time.frameCount; }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0; }
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
@@ -144,7 +141,7 @@ namespace UnityEngine
         {
             if (held[button] == down) return;
             held[button] = down;
-            if (down) downFrame[button] = EventFrame; else upFrame[button] = EventFrame;
+            if (down) downFrame[button] = EventFrame;
         }
         public static void SetMousePosition(Vector3 position) { mouse = position; }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
@@ -152,7 +149,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            for (int i = 0; i < 3; i++) { held[i] = false; downFrame[i] = upFrame[i] = -1; }
+            for (int i = 0; i < 3; i++) { held[i] = false; downFrame[i] = -1; }
             axes.Clear();
             touches = new Touch[0];
             mouse = Vector3.zero;
@@ -174,16 +171,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal string m_Name;
-        public string name { get { return m_Name; } }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { StandIn.LoadScene(sceneName); }
-        public static Scene GetActiveScene() { Scene s = new Scene(); s.m_Name = StandIn.SceneName; return s; }
     }
 }
 
@@ -191,7 +181,6 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException(string message) : base(message) { }
     }
 
     public class TextAsset : Object

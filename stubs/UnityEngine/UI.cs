@@ -127,15 +127,6 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() { return toggles.Exists(t => t != null && t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return toggles.FindAll(t => t != null && t.isOn); }
-
-        public void SetAllTogglesOff()
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in toggles.ToArray()) if (t != null) t.isOn = false;
-            allowSwitchOff = old;
-        }
     }
 
     public class Scrollbar : Selectable
@@ -163,7 +154,6 @@ namespace UnityEngine.UI
         public bool vertical = true;
         public bool inertia = true;
         public Vector2 velocity;
-        public float horizontalNormalizedPosition;
         public float verticalNormalizedPosition = 1f;
 
         public virtual void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }

@@ -59,8 +59,6 @@ namespace ZXing
         {
             Dictionary<Net.EncodeHintType, object> hints = new Dictionary<Net.EncodeHintType, object>();
             hints[Net.EncodeHintType.MARGIN] = Options.Margin;
-            QrCode.QrCodeEncodingOptions q = Options as QrCode.QrCodeEncodingOptions;
-            if (q != null && q.CharacterSet != null) hints[Net.EncodeHintType.CHARACTER_SET] = q.CharacterSet;
             Net.Common.BitMatrix m = new Net.QrCode.QRCodeWriter().encode(contents, Net.BarcodeFormat.QR_CODE, Options.Width, Options.Height, hints);
             Color32 black = new Color32(0, 0, 0, 255), white = new Color32(255, 255, 255, 255);
             Color32[] px = new Color32[m.Width * m.Height];
@@ -85,6 +83,5 @@ namespace ZXing.QrCode
 {
     public class QrCodeEncodingOptions : Common.EncodingOptions
     {
-        public string CharacterSet;
     }
 }
