@@ -58,11 +58,20 @@ public abstract class AppTest : IDisposable
 		Assert.True(StandIn.RunUntil(cond, maxSeconds), "timed out; log:\n" + string.Join("\n", StandIn.Logs.ToArray()));
 	}
 
-	/// <summary>Signs the seed user in and waits until the resource sync lands in PeiZhuan.</summary>
+	/// <summary>Signs the seed user in, waits until the resource sync lands in PeiZhuan and lets it start.</summary>
 	protected void SignIn()
 	{
 		Run("type LoginWindows/UserNameInputField demo", "type LoginWindows/PassWordInputField demo123", "call LoginController.Login_Click");
 		WaitFor(delegate { return StandIn.SceneName == "PeiZhuan"; }, 120f);
+		Run("wait 0.5");
+	}
+
+	/// <summary>Clicks the main menu's button of scene and lets that scene start.</summary>
+	protected void OpenFromMenu(string scene)
+	{
+		Run("click MainMenu/" + scene);
+		WaitFor(delegate { return StandIn.SceneName == scene; }, 5f);
+		Run("wait 0.5");
 	}
 
 	public virtual void Dispose()

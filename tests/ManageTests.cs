@@ -25,9 +25,7 @@ public class ManageTests : AppTest
 	{
 		SignIn();
 		UserDataHelper.ExpirationTime = DateTime.Now.AddDays(30);
-		Run("click MainMenu/Manage");
-		WaitFor(delegate { return StandIn.SceneName == "Manage"; }, 5f);
-		Run("wait 0.5");
+		OpenFromMenu("Manage");
 	}
 
 	// The screen once it shows text (a reply may take some frames).

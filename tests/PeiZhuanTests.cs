@@ -38,13 +38,6 @@ public class PeiZhuanTests : AppTest
 		return -1;
 	}
 
-	// Signs in and lets PeiZhuan start and fill its list.
-	void Enter()
-	{
-		SignIn();
-		Run("wait 0.5");
-	}
-
 	string Bundle(string name)
 	{
 		return LoginController.FilePath + "/scene/" + name + ".unity3d";
@@ -53,7 +46,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void MainMenuLeadsToScenesKeepingBallAndController()
 	{
-		Enter();
+		SignIn();
 		ApplicationController app = ApplicationController.Init;
 		Run("click MainMenu/Product", "wait 0.5");
 		Assert.Equal("Product", StandIn.SceneName);
@@ -68,7 +61,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void TypeTogglesFromXmlFilterTheList()
 	{
-		Enter();
+		SignIn();
 		string shown = Run("show");
 		Assert.Contains("Types/FunctionList/102/Label: Kitchen", shown);
 		Assert.Contains("Types/SpaceStyleList/201/Label: Modern", shown);
@@ -88,7 +81,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void SceneListSortsPagesAndMarks()
 	{
-		Enter();
+		SignIn();
 		Lists("S004,S003,S002");
 		string shown = Run("show");
 		Assert.Contains("List/3/Tour: 720", shown);
@@ -121,7 +114,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void SearchMatchesTextAndEmptyBoxFallsBack()
 	{
-		Enter();
+		SignIn();
 		Run("toggle Types/Is720 on", "type SelectTextBox kitchen", "click Search/SelectBtn");
 		Lists("S002");
 		Run("type SelectTextBox P1004", "click Search/SelectBtn");
@@ -139,7 +132,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void DownloadListFetchesMissingScenes()
 	{
-		Enter();
+		SignIn();
 		Run("click List/3");
 		Assert.Contains("not downloaded yet", Run("show"));
 		string shown = Run("click OkButton", "show");
@@ -164,7 +157,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void OpeningSceneReportsItAndLoadsItsBundle()
 	{
-		Enter();
+		SignIn();
 		Directory.CreateDirectory(Path.GetDirectoryName(Bundle("S002")));
 		File.WriteAllText(Bundle("S002"), string.Empty);
 		Run("click List/2");
@@ -187,7 +180,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void ProductPickIsSentWithLastOpenedScene()
 	{
-		Enter();
+		SignIn();
 		SendMessageToServer.SendProductMessage("P1001");
 		WaitFor(delegate { return Server.Rows("click").Count == 1; }, 10f);
 		Assert.Equal("", Server.Rows("click")[0]["sceneid"]);
@@ -204,7 +197,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void FloatingBallOpensHomePageUntilPageClosesIt()
 	{
-		Enter();
+		SignIn();
 		Run("click FloatingBall", "wait 0.5");
 		Assert.Contains("/Files/1/home.html?videoPath=", Run("show"));
 		Awesomium.Unity.WebUIComponent web = Player.Find("FloatingBallCanvas/UICamera/WebView").GetComponent<Awesomium.Unity.WebUIComponent>();
@@ -221,7 +214,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void HelpOpensPeizhuanHelpPageAndCloses()
 	{
-		Enter();
+		SignIn();
 		Run("click HelpBtn", "wait 0.5");
 		Assert.Contains("/Files/help/PeizhuanHelp.html", Run("show"));
 		Run("click HelpCanvas/Window/CloseBtn", "wait 0.5");
@@ -235,7 +228,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void ExpiryCheckSendsExpiredUserBackToLogin()
 	{
-		Enter();
+		SignIn();
 		UserDataHelper.ExpirationTime = DateTime.Now.AddDays(30);
 		Time.timeScale = 30f;
 		StandIn.RunFor(65f);
@@ -249,7 +242,7 @@ public class PeiZhuanTests : AppTest
 	[Fact]
 	public void ClickSyncWritesChangedCountsAndSkipsFailedRound()
 	{
-		Enter();
+		SignIn();
 		UserDataHelper.ExpirationTime = DateTime.Now.AddDays(30);
 		GlobeClass.SceneClicks["1"] = "3";
 		DataHelper.AddSceneClick("1");

@@ -10,9 +10,7 @@ public class ProductTests : AppTest
 	void OpenProduct()
 	{
 		SignIn();
-		Run("click MainMenu/Product");
-		WaitFor(delegate { return StandIn.SceneName == "Product"; }, 5f);
-		Run("wait 0.5");
+		OpenFromMenu("Product");
 	}
 
 	// Two clicks one frame apart (game time slowed so a slow frame still counts as a double click).
