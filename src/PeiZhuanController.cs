@@ -338,6 +338,7 @@ public class PeiZhuanController : MonoBehaviour
         // Clearing the search box means the filtered list never mixes with a search; the text
         // search and the filter list replace each other.
         SelectTextBox.text = string.Empty;
+        SelectText = string.Empty;
         System.Collections.ArrayList SceneInformations = new System.Collections.ArrayList();
         DataTable dt = DataHelper.SelectSceneByTypeAndStyle(FunctionSpace, SpaceStyle, ProductCate, Is720, Sort);
         switch (LoadClass)

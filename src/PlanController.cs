@@ -1,4 +1,7 @@
 using UnityEngine;
+using System;
+using System.Collections;
+using System.IO;
 using System.Xml;
 
 /// <summary>
@@ -11,6 +14,10 @@ public class PlanController : MonoBehaviour
 	/// </summary>
 	public static bool IsLoadPlan = false;
 	public static PlanController UserPlan;
+	/// <summary>
+	/// The number of the scene opened from PeiZhuan.
+	/// </summary>
+	public static string SceneNumber = string.Empty;
 
 	void Awake()
 	{
@@ -51,6 +58,32 @@ public class PlanController : MonoBehaviour
 			Note.AppendChild(Paving);
 		}
 		return Doc.OuterXml;
+	}
+
+	/// <summary>
+	/// Saves the design as a plan (User/&lt;user&gt;/Plan/&lt;time&gt;: SceneImage.jpg, paving.xml and a
+	/// plans row) and opens the order window on it.
+	/// </summary>
+	public void SavePlan_Click()
+	{
+		StartCoroutine(SavePlan());
+	}
+
+	IEnumerator SavePlan()
+	{
+		// The screen is read once the frame is rendered, as DIYShare's screenshot does.
+		yield return new WaitForEndOfFrame();
+		Texture2D t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		t.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
+
+		DateTime now = DateTime.Now;
+		string PlanName = now.ToString("yyyyMMddHHmmss");
+		string PlanPath = GlobeClass.GetUser_FilePath() + "/Plan/" + PlanName;
+		Directory.CreateDirectory(PlanPath);
+		File.WriteAllBytes(PlanPath + "/SceneImage.jpg", t.EncodeToJPG(90));
+		File.WriteAllText(PlanPath + "/paving.xml", CreatPavingString());
+		UserDataHelper.InsertPlan(PlanName, SceneNumber, now.ToString("yyyy-MM-dd HH:mm"));
+		OrderController.Init.SetOrderInformation(PlanName, SceneNumber, PlanPath);
 	}
 
 	bool IsProduct(string id)

@@ -76,7 +76,6 @@ public class PlanPage : PageListBase
 		PlanItem temp = (PlanItem)Items[GetIndexInItems(slot)];
 		ManageOrderController order = ManageOrderController.Init;
 		order.PlanWindows.gameObject.SetActive(false);
-		order.OrderWindows.gameObject.SetActive(true);
 		order.SetOrderInformation(temp.Plan_Name, temp.Scene_Number, temp.Image_Path);
 	}
 }

@@ -79,10 +79,13 @@ public class ScenePage : PageListBase
 		PeiZhuanController.SceneTemp = AssetBundle.LoadFromFile(path);
 		if (PeiZhuanController.SceneTemp == null)
 		{
+			// Removed, so the download list offers the scene again.
+			File.Delete(path);
 			UguiMessageBox.Show("Message", "The scene file is damaged, please download it again");
 			return;
 		}
 		SendMessageToServer.SendSceneMessage(temp.Scene_ID);
+		PlanController.SceneNumber = temp.Scene_Number;
 		SceneManager.LoadScene(Path.GetFileNameWithoutExtension(PeiZhuanController.SceneTemp.GetAllScenePaths()[0]));
 	}
 }

@@ -92,6 +92,14 @@ public static class UserDataHelper
 		}
 	}
 
+	public static void InsertPlan(string plan_name, string scene_number, string plan_time)
+	{
+		using (SqliteConnection conn = Open())
+		{
+			DataHelper.Command(conn, "INSERT INTO plans (plan_name, scene_number, plan_time) VALUES (@p0, @p1, @p2)", plan_name, scene_number, plan_time).ExecuteNonQuery();
+		}
+	}
+
 	public static DataTable GetPlan()
 	{
 		using (SqliteConnection conn = Open())

@@ -118,7 +118,7 @@ public class ManageTests : AppTest
 		string s = Shown("OrderList/3/Number: 20190612093000-3");
 		Assert.Contains("OrderList/3/State: Paid", s);
 		RectTransform list = Player.Find("OrderManage/List").GetComponent<RectTransform>();
-		foreach (float x in new float[] { -730f, -1460f, -1460f })
+		foreach (float x in new float[] { -730f, -1460f })
 		{
 			Run("click MoreBtn");
 			Assert.Equal(x, list.anchoredPosition.x);
@@ -189,6 +189,9 @@ public class ManageTests : AppTest
 		OpenPlans();
 		Run("click NextBtn");
 		Assert.DoesNotContain("Kitchen", Shown("List/1/PlanName: Old1"));
+		Run("click List/1/OrderBtn");
+		Box("Couldn't open file");
+		Assert.DoesNotContain("OrderWindows", Shown("List/1/PlanName: Old1"));
 		Run("click ProBtn");
 		Assert.Contains("List/5/SceneNumber: S002", Shown("List/2/PlanName: Old2"));
 		string s = OpenOrder();

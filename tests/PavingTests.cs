@@ -320,21 +320,39 @@ public class PavingTests : AppTest
 		Assert.False(Active("VRCamera(Clone)") || Active("VRCanvas(Clone)"));
 	}
 
-	[Fact]
-	public void OrderFromPlanAddsProductsTotalsSavesAndSubmits()
+	// Lays P1001 on the floor and P1002 on the wall, then saves the plan with the scene's button.
+	string SavePlan()
 	{
-		string plan = UserDir + "/Plan/p1";
-		Image(plan + "/SceneImage.jpg", 400, 300);
-		File.WriteAllText(plan + "/paving.xml", "<note><paving name=\"Floor\" productnames=\"P1001$P1002$\" /><paving name=\"Wall\" productnames=\"P1001$\" /></note>");
 		OpenPaving();
-		OrderController.Init.SetOrderInformation("p1", "S004", plan);
+		CombinationClass.CmbObject.IsChangeTexture = true;
+		Run("toggle ProductList/P1001 on");
+		WaitPick("P1001");
+		CombinationClass.CmbObject.IsChangeTexture = false;
+		PinhuaController.UserController.IsChangeTexture = true;
+		Run("toggle ProductList/P1002 on");
+		WaitPick("P1002");
+		Run("click UIWindow/PlanBtn");
 		WaitFor(delegate { return Active("OrderWindows/Product/ProductPanel/Viewport/List/P1002"); }, 10);
-		Assert.Equal(150, Player.Find("OrderWindows/Product/SceneImage").GetComponent<Image>().sprite.rect.height);
+		return Directory.GetDirectories(UserDir + "/Plan")[0];
+	}
+
+	[Fact]
+	public void PlanButtonSavesPlanAndItsOrderTotalsSavesAndSubmits()
+	{
+		string plan = SavePlan();
+		Assert.Equal(PlanController.UserPlan.CreatPavingString(), File.ReadAllText(plan + "/paving.xml"));
+		System.Data.DataTable rows = UserDataHelper.GetPlan();
+		Assert.Equal(1, rows.Rows.Count);
+		Assert.Equal(Path.GetFileName(plan), rows.Rows[0]["plan_name"]);
+		Assert.Equal("S004", rows.Rows[0]["scene_number"]);
+		Texture2D shot = new Texture2D(2, 2);
+		shot.LoadImage(File.ReadAllBytes(plan + "/SceneImage.jpg"));
+		Assert.Equal(200 * shot.height / shot.width, Player.Find("OrderWindows/Product/SceneImage").GetComponent<Image>().sprite.rect.height);
 		Assert.False(Active("List/P1003"));
 		OrderProduct row = Player.Find("List/P1001").GetComponent<OrderProduct>();
 		row.PriceInput.onEndEdit.Invoke("2.5");
 		row.SumInput.onEndEdit.Invoke("4");
-		Run("type ExpensesInputField 10", "call OrderController.OtherExpensesEndEdit");
+		Run("type ExpensesInputField 10");
 		Assert.Contains("TotalText: 20", Run("show"));
 
 		Run("click OrderUI/AddProductBtn", "toggle AddWindow/Panel/Viewport/ProductList/P1003 on", "click AddWindow/SureBtn");
@@ -342,7 +360,7 @@ public class PavingTests : AppTest
 		Assert.False(Active("OrderCanvas/AddWindow"));
 
 		Run("click OrderUI/PavingBtn");
-		Assert.Contains("PavingText: Floor：Carrara White 600, Nero Marquina 800\nWall：Carrara White 600", Run("show"));
+		Assert.Contains("PavingText: Floor：Carrara White 600\nZhuan：Nero Marquina 800", Run("show"));
 		Run("click PavingWindow/CloseBtn");
 
 		string save = Data + "/saved";
@@ -361,6 +379,31 @@ public class PavingTests : AppTest
 		Assert.Equal("P1001*2.5*4*$P1002*0*1*$P1003*0*1*", order["pro"]);
 		Assert.Equal("20", order["total"]);
 		Assert.False(Active("OrderCanvas/OrderWindows"));
+	}
+
+	[Fact]
+	public void SavedPlansAreListedNewestFirstInManageAndOpenTheirOrder()
+	{
+		string first = Path.GetFileName(SavePlan());
+		Run("click OrderUI/CloseBtn", "wait 1.1", "click UIWindow/PlanBtn");
+		WaitFor(delegate { return Directory.GetDirectories(UserDir + "/Plan").Length == 2; }, 10);
+		string second = UserDataHelper.GetPlan().Rows[0]["plan_name"].ToString();
+		// The paving scene has no way back to the menu: the app is started again on the same data.
+		StandIn.Reset();
+		Player.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scenes"));
+		Run("type LoginWindows/UserNameInputField demo", "type LoginWindows/PassWordInputField demo123", "call LoginController.Login_Click");
+		WaitFor(delegate { return Run("show").Contains("Do you need to synchronize server data?"); }, 10);
+		Run("click CanelButton", "wait 0.5");
+		UserDataHelper.ExpirationTime = DateTime.Now.AddDays(30);
+		OpenFromMenu("Manage");
+		Run("toggle Xilie1/Plan on");
+		WaitFor(delegate { return Active("List/1/Image") && Player.Find("List/1/Image").GetComponent<RawImage>().texture != null; }, 10);
+		string s = Run("show");
+		Assert.True(s.IndexOf("List/2/PlanName: " + second) < s.IndexOf("List/1/PlanName: " + first), s);
+		Assert.Contains("List/1/SceneNumber: S004", s);
+		Run("click List/1/OrderBtn");
+		WaitFor(delegate { return Active("OrderWindows/Product/ProductPanel/Viewport/List/P1002"); }, 10);
+		Assert.True(Active("List/P1001") && !Active("PlanPanel"));
 	}
 
 	[Fact]

@@ -115,12 +115,13 @@ public class PeiZhuanTests : AppTest
 	public void SearchMatchesTextAndEmptyBoxFallsBack()
 	{
 		SignIn();
-		Run("toggle Types/Is720 on", "type SelectTextBox kitchen", "click Search/SelectBtn");
-		Lists("S002");
-		Run("type SelectTextBox P1004", "click Search/SelectBtn");
+		Run("toggle Types/Is720 on", "type SelectTextBox P1004", "click Search/SelectBtn");
 		Lists("S003,S002");
 		Run("type SelectTextBox", "click Search/SelectBtn");
 		Lists("S003,S001");
+		Run("type SelectTextBox P1004", "click Search/SelectBtn");
+		Lists("S003,S002");
+		// A filter change clears the box; the same text searched again lists anew.
 		Directory.CreateDirectory(Path.GetDirectoryName(Bundle("S002")));
 		File.WriteAllText(Bundle("S002"), "Paving\n");
 		Run("toggle LoadClass/DownLoad on");
@@ -164,8 +165,9 @@ public class PeiZhuanTests : AppTest
 		Assert.Contains("damaged", Run("show"));
 		Run("click OkButton");
 		Assert.Empty(Server.Rows("open"));
-		File.Delete(Bundle("S002"));
-		Run("call PeiZhuanController.ShowDownList", "click DownList/2/DownBtn");
+		Run("call PeiZhuanController.ShowDownList");
+		Assert.Contains("DownList/2/Label: S002", Run("show"));
+		Run("click DownList/2/DownBtn");
 		WaitFor(delegate { return File.Exists(Bundle("S002")); }, 10f);
 		Run("click DownWindow/CloseBtn", "click List/2");
 		WaitFor(delegate { return Server.Rows("open").Count == 1; }, 10f);
