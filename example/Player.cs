@@ -54,14 +54,41 @@ public static class Player
 					return words[1] + " is not interactable\n";
 				toggle.isOn = words[2] == "on";
 				break;
+			case "scrollbar":
+				Need(words, 3);
+				Scrollbar bar = Get<Scrollbar>(words[1]);
+				if (!bar.interactable)
+					return words[1] + " is not interactable\n";
+				bar.value = Number(words[2]);
+				break;
 			case "click":
 				Need(words, 2);
 				if (!Click(Find(words[1])))
 					return words[1] + " is not interactable\n";
 				break;
+			case "doubleclick":
+				Need(words, 2);
+				// Two clicks a frame apart.
+				if (!Click(Find(words[1])))
+					return words[1] + " is not interactable\n";
+				StandIn.RunFrame();
+				Click(Find(words[1]));
+				break;
+			case "drag":
+				Need(words, 3);
+				string[] by = words[2].Split(' ');
+				Drag(Find(words[1]), new Vector2(Number(by[0]), Number(by[1])));
+				break;
+			case "wheel":
+				Need(words, 2);
+				// The scroll axis for one frame.
+				Input.SetAxis("Mouse ScrollWheel", Number(words[1]));
+				StandIn.RunFrame();
+				Input.SetAxis("Mouse ScrollWheel", 0);
+				break;
 			case "hold":
 				Need(words, 3);
-				Hold(Find(words[1]), Seconds(words[2]));
+				Hold(Find(words[1]), Number(words[2]));
 				break;
 			case "call":
 				Need(words, 2);
@@ -82,7 +109,7 @@ public static class Player
 				break;
 			case "wait":
 				Need(words, 2);
-				StandIn.RunFor(Seconds(words[1]));
+				StandIn.RunFor(Number(words[1]));
 				return Finish(output);
 			case "show":
 				Show(output);
@@ -91,7 +118,7 @@ public static class Player
 				Done = true;
 				return "";
 			default:
-				throw new Exception("unknown command " + command + " (type, toggle, click, hold, call, wait, show, quit)");
+				throw new Exception("unknown command " + command + " (type, toggle, scrollbar, click, doubleclick, drag, wheel, hold, call, wait, show, quit)");
 			}
 		}
 		catch (Exception e)
@@ -118,7 +145,7 @@ public static class Player
 			throw new Exception("missing arguments: " + words[0]);
 	}
 
-	static float Seconds(string text)
+	static float Number(string text)
 	{
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
@@ -256,6 +283,26 @@ public static class Player
 		if (!clicks.Contains(button as IPointerClickHandler))
 			button.onClick.Invoke();
 		return true;
+	}
+
+	// As Unity's EventSystem drags: down, begin drag, drag, up, the click (the pointer stays on what it drags), end drag.
+	static void Drag(GameObject go, Vector2 delta)
+	{
+		PointerEventData e = Pointer();
+		foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go))
+			h.OnPointerDown(e);
+		foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(go))
+			h.OnBeginDrag(e);
+		e.delta = delta;
+		e.position += delta;
+		foreach (IDragHandler h in Handlers<IDragHandler>(go))
+			h.OnDrag(e);
+		foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go))
+			h.OnPointerUp(e);
+		foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(go))
+			h.OnPointerClick(e);
+		foreach (IEndDragHandler h in Handlers<IEndDragHandler>(go))
+			h.OnEndDrag(e);
 	}
 
 	static void Hold(GameObject go, float seconds)

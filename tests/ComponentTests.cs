@@ -168,4 +168,15 @@ public class ComponentTests : AppTest
 		Assert.Equal(new UguiMessageButton[] { UguiMessageButton.Canel, UguiMessageButton.Ok }, pressed.ToArray());
 		Assert.False(UguiMessageBox.IsShow);
 	}
+
+	[Fact]
+	public void FloatingBallMovesByADragAndOpensOnAClick()
+	{
+		SignIn();
+		RectTransform ball = Player.Find("FloatingBall").GetComponent<RectTransform>();
+		Vector2 start = ball.anchoredPosition;
+		Assert.DoesNotContain("home.html", Run("drag FloatingBall 30 -12", "wait 0.5", "show"));
+		Assert.Equal(start + new Vector2(30, -12), ball.anchoredPosition);
+		Assert.Contains("/Files/1/home.html?videoPath=", Run("click FloatingBall", "wait 0.5", "show"));
+	}
 }

@@ -195,18 +195,16 @@ public class PavingTests : AppTest
 		Assert.Equal(Color.black, Mat("Model/Floor", 0).GetColor("_ZFColor"));
 		Assert.Equal(new ZhuanFeng(2, 2), ModeStaticClass.ModeClass.HaveZhuanFeng["Floor"]);
 
-		rc.FloorReflectionScrollbar.value = 0.8f;
-		Run("toggle RejectWindows/Shadow off");
-		Assert.Equal(0.8f, refl.color.a);
+		Run("scrollbar FloorReflection 0.2", "toggle RejectWindows/Shadow off");
+		Assert.Equal(0.2f, refl.color.a);
 		Assert.False(ModeStaticClass.ModeClass.Shadow.gameObject.activeSelf);
 		Run("click CanelBtn", "wait 1");
 		Assert.Equal(0.5f, refl.color.a);
 		Assert.True(ModeStaticClass.ModeClass.Shadow.gameObject.activeSelf);
 		Assert.Equal(-900, rc.RejectWindows.anchoredPosition.x);
 
-		Run("click RejectBtn", "toggle RejectBtn on");
-		rc.WallReflectionScrollbar.value = 0.9f;
-		Run("click ApplyBtn", "wait 1");
+		Run("click RejectBtn", "toggle RejectBtn on", "scrollbar FloorReflection 0.2", "scrollbar WallReflection 0.9", "click ApplyBtn", "wait 1");
+		Assert.Equal(0.2f, refl.color.a);
 		Assert.Equal(0.9f, rc.WallReflectionDepth);
 		Assert.False(rc.RejectWindows.gameObject.activeSelf || rc.RejectBtn.GetComponent<Toggle>().isOn);
 	}

@@ -13,18 +13,6 @@ public class ProductTests : AppTest
 		OpenFromMenu("Product");
 	}
 
-	// Two clicks one frame apart (game time slowed so a slow frame still counts as a double click).
-	void DoubleClick(string path)
-	{
-		float settle = Player.Settle;
-		Player.Settle = 0;
-		Time.timeScale = 0.1f;
-		Run("click " + path, "click " + path);
-		Time.timeScale = 1;
-		Player.Settle = settle;
-		Run("wait 0.5");
-	}
-
 	static float X(string path)
 	{
 		return Player.Find(path).GetComponent<RectTransform>().anchoredPosition.x;
@@ -34,9 +22,9 @@ public class ProductTests : AppTest
 	public void SeriesStripPagesOpensLevelsAndListsLeaves()
 	{
 		SignIn();
-		// Eight more top-level series (ten, 245 wide each: 2450 > 980), and "Stone" below "Floor tiles" holding an empty leaf.
+		// Eight more top-level series (ten, 245 wide each: 2450 > 980).
 		string menu = Application.persistentDataPath + "/Files/1/xml/products_menu.xml";
-		string extra = "<menu tid=\"14\" parentid=\"10\" title=\"Stone\" /><menu tid=\"15\" parentid=\"14\" title=\"Slate\" />";
+		string extra = "";
 		for (int i = 0; i < 8; i++)
 			extra += "<menu tid=\"" + (50 + i) + "\" parentid=\"6\" title=\"Series " + i + "\" />";
 		File.WriteAllText(menu, File.ReadAllText(menu).Replace("</note>", extra + "</note>"));
@@ -53,15 +41,19 @@ public class ProductTests : AppTest
 		shown = Run("toggle XiLie1List/10 on", "show");
 		Assert.Null(Player.FindOrNull("ProductCanvas/XiLie1"));
 		Assert.Contains("XiLie2/Parent: Floor tiles  ▶", shown);
+		// Five second-level series, 185 wide each: 925 > 740; "Stone" holds one, an empty leaf.
 		Assert.Contains("XiLie2List/14/Label: Stone", shown);
+		Assert.NotNull(Player.FindOrNull("XiLie2More"));
+		Run("toggle XiLie2List/14 on");
 		Assert.Null(Player.FindOrNull("XiLie2More"));
-		shown = Run("toggle XiLie2List/14 on", "toggle XiLie2List/15 on", "show");
+		shown = Run("toggle XiLie2List/15 on", "show");
 		Assert.Contains("XiLie2/Parent: Stone  ▶", shown);
 		Assert.Contains("message: Message | No product", shown);
 		Assert.DoesNotContain("ProductPage/List/P", shown);
 
 		shown = Run("click OkButton", "click XiLie2/Back", "show");
 		Assert.Contains("XiLie2/Parent: Floor tiles  ▶", shown);
+		Assert.NotNull(Player.FindOrNull("XiLie2More"));
 		shown = Run("toggle XiLie2List/12 on", "show");
 		Assert.Contains("List/P1003/Name: Oak Plank 200", shown);
 		Assert.DoesNotContain("List/P1001", shown);
@@ -107,14 +99,17 @@ public class ProductTests : AppTest
 		Assert.Contains("ShowProductCanves/ProductText: NO.：P1001-S        Size：600x100", shown);
 		Assert.Contains("ShowProductCanves/ScrollView/ProductImage: image 60x10", shown);
 		Transform image = Player.Find("ProductImage").transform;
-		Input.SetAxis("Mouse ScrollWheel", 1);
-		Run("wait 0.5");
-		Input.SetAxis("Mouse ScrollWheel", 0);
-		Assert.InRange(image.localScale.x, 1.5f, 1.56f);
-		DoubleClick("ProductImage");
+		// A wheel notch zooms in by 0.05, up to MaxZoomScale 1.5 (one more step when the sum falls just short).
+		for (int i = 0; i < 12; i++)
+			Run("wheel 0.1");
+		float most = image.localScale.x;
+		Assert.InRange(most, 1.5f, 1.55f);
+		Run("wheel -0.1");
+		Assert.Equal(most - 0.05f, image.localScale.x, 3);
+		Run("doubleclick ProductImage", "wait 0.3");
 		Assert.Equal(1f, image.localScale.x);
 		Assert.NotNull(Player.FindOrNull("ShowProductCanves"));
-		DoubleClick("ProductImage");
+		Run("doubleclick ProductImage");
 		Assert.Null(Player.FindOrNull("ShowProductCanves"));
 
 		shown = Run("click ProductContent/BackBtn", "show");

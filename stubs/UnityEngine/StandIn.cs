@@ -321,7 +321,9 @@ namespace UnityEngine
             if (c.done) return;
             object y = c.routine.Current;
             c.wait = y;
-            c.frame = Time.frameCount;
+            // Input the host gives between frames is handled in the next frame's Update, as Unity's EventSystem does:
+            // a yield there resumes in the frame after, once that frame's layout (LateUpdate) has measured.
+            c.frame = inFrame ? Time.frameCount : Time.frameCount + 1;
             if (y is WaitForSeconds) c.until = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is WaitForEndOfFrame) c.frame = inFrame && !endOfFrame ? Time.frameCount : Time.frameCount + 1;
             else if (y is IEnumerator && !(y is CustomYieldInstruction)) c.wait = StartCoroutine(c.owner, (IEnumerator)y, null);
