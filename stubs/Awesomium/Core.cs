@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Awesomium.Core
 {
-    public enum LogLevel { None, Normal, Verbose }
+    public enum LogLevel { Normal }
 
     public class WebConfig
     {
@@ -29,24 +29,17 @@ namespace Awesomium.Core
     {
         static WebConfig config;
         public static bool IsInitialized { get { return config != null; } }
-        public static string Version { get { return "1.7 (stand-in)"; } }
         public static void Initialize(WebConfig configuration) { config = configuration ?? new WebConfig(); }
         public static WebSession CreateWebSession(WebPreferences prefs) { return new WebSession(); }
     }
 
     public class UrlEventArgs : EventArgs
     {
-        readonly Uri url;
-        public UrlEventArgs(Uri url) { this.url = url; }
-        public Uri Url { get { return url; } }
     }
     public delegate void UrlEventHandler(object sender, UrlEventArgs e);
 
     public class LoadingFrameFailedEventArgs : EventArgs
     {
-        readonly Uri url;
-        public LoadingFrameFailedEventArgs(Uri url, string description) { this.url = url; }
-        public Uri Url { get { return url; } }
     }
     public delegate void LoadingFrameFailedEventHandler(object sender, LoadingFrameFailedEventArgs e);
 

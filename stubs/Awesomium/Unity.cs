@@ -39,10 +39,10 @@ namespace Awesomium.Unity
             if (path != null && File.Exists(path))
             {
                 ready = true;
-                if (DocumentReady != null) DocumentReady(this, new UrlEventArgs(u));
+                if (DocumentReady != null) DocumentReady(this, new UrlEventArgs());
             }
             else if (LoadingFrameFailed != null)
-                LoadingFrameFailed(this, new LoadingFrameFailedEventArgs(u, u.IsFile ? "File not found" : "Network access is not available"));
+                LoadingFrameFailed(this, new LoadingFrameFailedEventArgs());
         }
 
         public JSObject CreateGlobalJavascriptObject(string name)

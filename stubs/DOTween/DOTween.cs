@@ -70,8 +70,7 @@ namespace DG.Tweening
                                               z.HasValue ? Lerp(from.z, z.Value, k, snap) : t.localPosition.z);
             });
         }
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) { return DOLocalMoveX(t, endValue, duration, false); }
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping) { return Move(t, duration, snapping, endValue, null, null); }
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) { return Move(t, duration, false, endValue, null, null); }
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration) { return DOLocalMoveY(t, endValue, duration, false); }
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping) { return Move(t, duration, snapping, null, endValue, null); }
 

@@ -6,13 +6,13 @@ using UnityEngine;
 
 namespace cn.sharesdk.unity3d
 {
-    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
+    public enum ResponseState { Success = 1, Fail = 2 }
     public enum ContentType { Image = 2, Webpage = 4 }
     public enum PlatformType { WeChat = 22, WeChatMoments = 23 }
 
     public class ShareContent
     {
-        public string Title, Text, ImagePath, Url;
+        public string Title, ImagePath, Url;
         public int ShareType;
         public void SetTitle(string title) { Title = title; }
         public void SetImagePath(string imagePath) { ImagePath = imagePath; }
@@ -48,7 +48,6 @@ namespace cn.sharesdk.unity3d
             p.State = !string.IsNullOrEmpty(content.ImagePath) && File.Exists(content.ImagePath) ? ResponseState.Success : ResponseState.Fail;
             Posts.Add(p);
             Hashtable data = new Hashtable();
-            if (p.State == ResponseState.Fail) data["error_msg"] = "image not found: " + content.ImagePath;
             if (shareHandler != null) shareHandler(p.ReqID, p.State, platform, data);
             return p.ReqID;
         }

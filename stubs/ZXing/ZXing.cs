@@ -13,7 +13,6 @@ namespace ZXing
         readonly string text;
         public Result(string text) { this.text = text; }
         public string Text { get { return text; } }
-        public BarcodeFormat BarcodeFormat { get { return BarcodeFormat.QR_CODE; } }
     }
 
     public class BarcodeReader
@@ -33,13 +32,7 @@ namespace ZXing
                 }
             Net.LuminanceSource src = new Net.RGBLuminanceSource(lum, width, height, Net.RGBLuminanceSource.BitmapFormat.Gray8);
             Dictionary<Net.DecodeHintType, object> hints = new Dictionary<Net.DecodeHintType, object>();
-            if (TryHarder) hints[Net.DecodeHintType.TRY_HARDER] = true;
             Net.Result r = Read(src, hints);
-            for (int turn = 1; r == null && AutoRotate && turn < 4; turn++)
-            {
-                src = src.rotateCounterClockwise();
-                r = Read(src, hints);
-            }
             return r == null ? null : new Result(r.Text);
         }
 

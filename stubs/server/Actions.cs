@@ -107,7 +107,6 @@ namespace VendorServer
             switch (a)
             {
                 case "m_login":
-                    if (Get(f, "name") == string.Empty || Get(f, "password") == string.Empty) return R("-3*Please enter the user name and password");
                     if (u == null) return R("-2");
                     if (u["password"] != Get(f, "password").ToLowerInvariant()) return R("-1");
                     if (u["advid"] == string.Empty) u["advid"] = Get(f, "advid");
@@ -117,7 +116,6 @@ namespace VendorServer
                     {
                         string tel = Get(f, "tel"), invite = Get(f, "InviteCode"), brand = "1";
                         Row code = Code(f, tel);
-                        if (Get(f, "type") != "4") return R("-3");
                         if (code == null) return R("-5");
                         if (u != null) return R("-1");
                         if (Find("user", "tel", tel) != null) return R("-2");
@@ -226,10 +224,8 @@ namespace VendorServer
                         if (user == null) return R("-1*User does not exist");
                         if (Get(f, "pro") == string.Empty) return R("-1*The order holds no product");
                         Row o = Add("order", "username", user["name"], "state", "0", "time", Now(), "customer", Get(f, "sname"), "total", Get(f, "total"),
-                            "pro", f["pro"], "shipping", Get(f, "shipping"), "other", Get(f, "other"), "remaks", Get(f, "remaks"),
-                            "saddress", Get(f, "saddress"), "stel", Get(f, "stel"));
+                            "pro", f["pro"]);
                         o["number"] = DateTime.Now.ToString("yyyyMMddHHmmss") + "-" + o["id"];
-                        Save(files, Path.Combine(uploadDir, "orders/" + o["id"]), "post", "SceneImage.jpg", "paving", "paving.xml");
                         return R("1*" + o["number"]);
                     }
                 case "orderlist":
@@ -250,9 +246,6 @@ namespace VendorServer
                         foreach (string face in faces)
                             if (!files.ContainsKey(face) || files[face].Length == 0) return R("-1*The panorama is incomplete, please try again");
                         Row v = Add("vr", "userid", f["userid"], "brandid", Get(f, "brandid"), "time", Now());
-                        string dir = Path.Combine(uploadDir, "vr/" + v["id"]);
-                        foreach (string face in faces) Save(files, dir, face, face + ".jpg");
-                        File.WriteAllText(Path.Combine(dir, "paving.xml"), Get(f, "paving"));
                         return R("1*" + Base + "/vr/" + v["id"]);
                     }
                 case "rlistxml":
@@ -264,13 +257,6 @@ namespace VendorServer
         }
 
         static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
-
-        static void Save(Dictionary<string, byte[]> files, string dir, params string[] fieldAndName)
-        {
-            Directory.CreateDirectory(dir);
-            for (int i = 0; i + 1 < fieldAndName.Length; i += 2)
-                if (files.ContainsKey(fieldAndName[i])) File.WriteAllBytes(Path.Combine(dir, fieldAndName[i + 1]), files[fieldAndName[i]]);
-        }
 
         // zips.xml: one "xml" node a file (title = path under Files/, version = content hash), one "scene" node a scene.
         string ListXml(string brand)
@@ -322,21 +308,5 @@ namespace VendorServer
         }
 
         static string Esc(string s) { return System.Security.SecurityElement.Escape(s); }
-
-        // /vr/<id>: the shared panorama's page; /vr/<id>/<face>.jpg: its faces.
-        void VrRequest(System.Net.HttpListenerContext c, string rest)
-        {
-            string dir = Path.Combine(uploadDir, "vr");
-            if (rest.Contains("/")) { SendFile(c, dir, rest); return; }
-            if (rest == string.Empty || rest.Contains("..") || !Directory.Exists(Path.Combine(dir, rest)))
-            {
-                Send(c, 404, Text, Encoding.UTF8.GetBytes("Not found"));
-                return;
-            }
-            StringBuilder page = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>Panorama " + rest + "</title></head><body>");
-            foreach (string face in new string[] { "front", "back", "left", "right", "up", "down" })
-                page.Append("<img src=\"/vr/" + rest + "/" + face + ".jpg\" alt=\"" + face + "\">");
-            Send(c, 200, Html, Encoding.UTF8.GetBytes(page.Append("</body></html>").ToString()));
-        }
     }
 }

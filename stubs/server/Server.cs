@@ -13,7 +13,6 @@ namespace VendorServer
     {
         readonly int port;
         readonly string dataDir;
-        readonly string uploadDir;
         HttpListener listener;
         Thread loop;
 
@@ -23,7 +22,6 @@ namespace VendorServer
         {
             this.port = port;
             dataDir = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "data");
-            uploadDir = Path.Combine(Path.GetTempPath(), "vendor-server-" + port + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Load();
         }
 
@@ -42,7 +40,6 @@ namespace VendorServer
             listener.Stop();
             listener.Close();
             loop.Join(2000);
-            if (Directory.Exists(uploadDir)) Directory.Delete(uploadDir, true);
         }
 
         public static void Main(string[] args)
@@ -73,8 +70,6 @@ namespace VendorServer
                 string path = Uri.UnescapeDataString(c.Request.Url.AbsolutePath);
                 if (path.StartsWith("/files/"))
                     SendFile(c, Path.Combine(dataDir, "files"), path.Substring(7));
-                else if (path.StartsWith("/vr/"))
-                    VrRequest(c, path.Substring(4));
                 else if (path == "/update.xml")
                     SendFile(c, dataDir, "update.xml");
                 else if (path == "/front/" || path == "/front")
@@ -106,7 +101,7 @@ namespace VendorServer
             c.Response.Close();
         }
 
-        // A file under root, honouring a "Range: bytes=a-b" header (DownBigFile sends bytes=0-).
+        // A file under root.
         static void SendFile(HttpListenerContext c, string root, string rel)
         {
             string full = Path.GetFullPath(Path.Combine(root, rel));
@@ -117,31 +112,7 @@ namespace VendorServer
             }
             byte[] data = File.ReadAllBytes(full);
             string type = TypeOf(full);
-            string range = c.Request.Headers["Range"];
-            if (string.IsNullOrEmpty(range) || !range.StartsWith("bytes="))
-            {
-                Send(c, 200, type, data);
-                return;
-            }
-            string[] r = range.Substring(6).Split(',')[0].Split('-');
-            long start, end = data.Length - 1;
-            if (r[0].Trim() == string.Empty)
-                start = Math.Max(0, data.Length - long.Parse(r[1]));
-            else
-            {
-                start = long.Parse(r[0]);
-                if (r[1].Trim() != string.Empty) end = Math.Min(end, long.Parse(r[1]));
-            }
-            if (start > end)
-            {
-                c.Response.AddHeader("Content-Range", "bytes */" + data.Length);
-                Send(c, 416, "text/plain", new byte[0]);
-                return;
-            }
-            byte[] part = new byte[end - start + 1];
-            Array.Copy(data, start, part, 0, part.Length);
-            c.Response.AddHeader("Content-Range", "bytes " + start + "-" + end + "/" + data.Length);
-            Send(c, 206, type, part);
+            Send(c, 200, type, data);
         }
 
         static string TypeOf(string file)
