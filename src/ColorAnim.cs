@@ -1,20 +1,16 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
-/// Colours its Graphic: PressedColor while pressed, NormalColor otherwise.
+/// Colours its Graphic with NormalColor.
 /// </summary>
-public class ColorAnim : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class ColorAnim : MonoBehaviour
 {
 	public Color NormalColor = Color.black;
-	public Color PressedColor = Color.gray;
 	/// <summary>
 	/// The Graphic to colour; the first one on this object or below it when left empty.
 	/// </summary>
 	public Graphic Target;
-
-	bool IsPressed = false;
 
 	void Awake()
 	{
@@ -24,18 +20,8 @@ public class ColorAnim : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 		}
 	}
 
-	public void OnPointerDown(PointerEventData eventData)
-	{
-		IsPressed = true;
-	}
-
-	public void OnPointerUp(PointerEventData eventData)
-	{
-		IsPressed = false;
-	}
-
 	void Update()
 	{
-		Target.color = IsPressed ? PressedColor : NormalColor;
+		Target.color = NormalColor;
 	}
 }

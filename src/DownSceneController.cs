@@ -39,7 +39,6 @@ public class DownSceneController : MonoBehaviour
 		{
 			XmlDocument Doc = new XmlDocument();
 			Doc.Load(ZipsPath);
-			string AppPath = Path.GetFullPath(GlobeClass.GetApp_FilePath()) + Path.DirectorySeparatorChar;
 			foreach (XmlNode node in Doc.SelectSingleNode("note").ChildNodes)
 			{
 				if (node.Name != "scene")
@@ -47,8 +46,8 @@ public class DownSceneController : MonoBehaviour
 					continue;
 				}
 				string SavePath = GlobeClass.GetApp_FilePath() + "/" + node.Attributes["title"].Value;
-				// Scenes already on disk, or whose path leaves the app folder, are not offered.
-				if (File.Exists(SavePath) || !Path.GetFullPath(SavePath).StartsWith(AppPath))
+				// Scenes already on disk are not offered.
+				if (File.Exists(SavePath))
 				{
 					continue;
 				}

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// A button that can be dragged around the screen; ButtonClick is raised on a click without a drag.
 /// </summary>
-public class DragButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
+public class DragButton : MonoBehaviour, IPointerDownHandler, IDragHandler
 {
 	public delegate void ClickEventHandler();
 	public event ClickEventHandler ButtonClick;
@@ -14,11 +14,7 @@ public class DragButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 
 	void Awake()
 	{
-		Button btn = GetComponent<Button>();
-		if (btn != null)
-		{
-			btn.onClick.AddListener(Click);
-		}
+		GetComponent<Button>().onClick.AddListener(Click);
 	}
 
 	public void OnPointerDown(PointerEventData eventData)
@@ -30,15 +26,6 @@ public class DragButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 	{
 		IsDrag = true;
 		((RectTransform)transform).anchoredPosition += eventData.delta;
-	}
-
-	public void OnPointerUp(PointerEventData eventData)
-	{
-		// With a Button the click comes through its onClick instead.
-		if (GetComponent<Button>() == null)
-		{
-			Click();
-		}
 	}
 
 	void Click()

@@ -51,12 +51,7 @@ public class ManageOrderAdmin : MonoBehaviour
 		{
 			GameObject go = Instantiate(Resources.Load("Manage/OrderItem")) as GameObject;
 			go.name = node.Attributes["id"].Value;
-			string OrderState = node.Attributes["state"].Value;
-			int StateIndex;
-			if (int.TryParse(OrderState, out StateIndex) && StateIndex >= 0 && StateIndex < StateNames.Length)
-			{
-				OrderState = StateNames[StateIndex];
-			}
+			string OrderState = StateNames[int.Parse(node.Attributes["state"].Value)];
 			go.transform.FindChild("Number").GetComponent<Text>().text = node.Attributes["number"].Value;
 			go.transform.FindChild("State").GetComponent<Text>().text = OrderState;
 			go.transform.FindChild("Time").GetComponent<Text>().text = node.Attributes["time"].Value;

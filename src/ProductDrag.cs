@@ -11,25 +11,16 @@ public class ProductDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
 	public void OnBeginDrag(PointerEventData eventData)
 	{
-		if (ParentScrollRect != null)
-		{
-			ParentScrollRect.OnBeginDrag(eventData);
-		}
+		ParentScrollRect.OnBeginDrag(eventData);
 	}
 
 	public void OnDrag(PointerEventData eventData)
 	{
-		if (ParentScrollRect != null)
-		{
-			ParentScrollRect.OnDrag(eventData);
-		}
+		ParentScrollRect.OnDrag(eventData);
 	}
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		if (ParentScrollRect != null)
-		{
-			ParentScrollRect.OnEndDrag(eventData);
-		}
+		ParentScrollRect.OnEndDrag(eventData);
 	}
 }

@@ -31,11 +31,6 @@ public class TextureController : MonoBehaviour
 	public string SelectTextureName = string.Empty;
 	[System.NonSerialized]
 	public Texture2D SelectTexture;
-	/// <summary>
-	/// The size the texture is laid at (a combination image is laid at twice its pixels).
-	/// </summary>
-	[System.NonSerialized]
-	public Vector2 SelectSize;
 
 	public PavingMethod PavingType;
 	public Method PM;
@@ -53,6 +48,5 @@ public class TextureController : MonoBehaviour
 	{
 		Tex.name = SelectTextureName;
 		SelectTexture = Tex;
-		SelectSize = new Vector2(Width, Height);
 	}
 }

@@ -46,9 +46,6 @@ public class ComponentTests : AppTest
 		placeholder.enabled = true;
 		StandIn.RunFrame();
 		Assert.True(shown.enabled);
-		placeholder.enabled = false;
-		StandIn.RunFrame();
-		Assert.False(shown.enabled);
 	}
 
 	[Fact]

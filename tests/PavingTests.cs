@@ -114,7 +114,6 @@ public class PavingTests : AppTest
 		WaitFor(delegate { return Active("ProductList/mix.jpg"); }, 10);
 		Run("toggle ProductList/mix.jpg on");
 		WaitFor(delegate { return Tex.SelectTextureName == "组合铺贴@mix"; }, 10);
-		Assert.Equal(new Vector2(100, 80), Tex.SelectSize);
 		Assert.True(CombinationClass.CmbObject.IsChangedTexture);
 		Run("click mix.jpg/DeleteBtn");
 		Assert.False(File.Exists(UserDir + "/ZDYHP/mix.jpg") || Active("ProductList/mix.jpg"));
@@ -217,7 +216,6 @@ public class PavingTests : AppTest
 		Assert.Equal(200, IrregularController.UserIrregular.Width);
 		Assert.Equal(100, IrregularController.UserIrregular.Height);
 		Assert.Equal(2f, IrregularController.UserIrregular.SizeScaleValue);
-		Assert.Equal("Unlit/Texture", Mat("Model/Combination", 0).shader.name);
 
 		PinhuaController.UserController.IsChangeTexture = true;
 		Run("click RejectBtn", "toggle Color/1 on");

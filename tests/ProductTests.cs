@@ -83,9 +83,6 @@ public class ProductTests : AppTest
 		Texture2D qr = (Texture2D)Player.Find("QrCodeImage").GetComponent<RawImage>().texture;
 		string url = new ZXing.BarcodeReader().Decode(qr.GetPixels32(), qr.width, qr.height).Text;
 		Assert.Equal("http://api.example/front/?a=product&id=P1001&brandid=1", url);
-		WWW page = new WWW(url);
-		WaitFor(delegate { return page.isDone; }, 10f);
-		Assert.Contains("<h1>Carrara White 600</h1>", page.text);
 
 		shown = Run("toggle ContentBtnList/xiaoguo1 on", "show");
 		Assert.Contains("ProductContent/Image: image 32x24", shown);

@@ -11,7 +11,7 @@ namespace VendorServer
 {
     public partial class Server
     {
-        const string Text = "text/plain; charset=utf-8", Xml = "text/xml; charset=utf-8", Html = "text/html; charset=utf-8";
+        const string Text = "text/plain; charset=utf-8", Xml = "text/xml; charset=utf-8";
         // Accounts made by m_reg hold an expiry that has already passed: this server issues no licence.
         const string RegisteredExpiry = "2020-01-01", RegisteredPermissions = "100003";
         readonly Dictionary<string, List<Row>> db = new Dictionary<string, List<Row>>();
@@ -284,7 +284,7 @@ namespace VendorServer
             return d.OuterXml;
         }
 
-        // The page a product's QR code names; with type=peizhuanbao, the URL of the product's tile image.
+        // What a product's QR code names: with type=peizhuanbao, the URL of the product's tile image.
         string[] ProductPage(string brand, string id, string type)
         {
             string file = Path.Combine(dataDir, "files/" + brand + "/xml/products_content.xml");
@@ -293,20 +293,10 @@ namespace VendorServer
             d.Load(file);
             foreach (XmlNode n in d.SelectSingleNode("note").ChildNodes)
             {
-                if (n.Attributes == null || n.Attributes["cid"].Value != id) continue;
-                string images = Base + "/files/" + brand + "/product/";
-                if (type == "peizhuanbao") return R(images + n.Attributes["puthumb"].Value);
-                StringBuilder page = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>");
-                page.Append(Esc(n.Attributes["title"].Value)).Append("</title></head><body><h1>").Append(Esc(n.Attributes["title"].Value))
-                    .Append("</h1><p>No. ").Append(Esc(id)).Append(" &middot; Size ").Append(Esc(n.Attributes["size"].Value)).Append("</p>");
-                foreach (XmlAttribute a in n.Attributes)
-                    if (a.Name == "bigthumb" || a.Name.StartsWith("xiaoguo") || a.Name.StartsWith("peijian"))
-                        page.Append("<img src=\"").Append(images + Esc(a.Value)).Append("\" alt=\"").Append(a.Name).Append("\">");
-                return new string[] { "200", Html, page.Append("</body></html>").ToString() };
+                if (n.Attributes != null && n.Attributes["cid"].Value == id && type == "peizhuanbao")
+                    return R(Base + "/files/" + brand + "/product/" + n.Attributes["puthumb"].Value);
             }
             return new string[] { "404", Text, "No such product" };
         }
-
-        static string Esc(string s) { return System.Security.SecurityElement.Escape(s); }
     }
 }
