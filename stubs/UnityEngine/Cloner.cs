@@ -74,7 +74,7 @@ namespace UnityEngine
                 bool builtin = t.Assembly == typeof(Object).Assembly && !typeof(Transform).IsAssignableFrom(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsInitOnly && !f.IsNotSerialized && Copyable(f.FieldType)
-                        && (f.IsPublic || builtin || f.IsDefined(typeof(SerializeField), false)))
+                        && (f.IsPublic || builtin))
                         l.Add(f);
             }
             fieldCache[type] = l;
@@ -88,18 +88,13 @@ namespace UnityEngine
                 if (t.Namespace == "UnityEngine.Events" && t.Name.StartsWith("UnityEvent")) return true;
             return false;
         }
-        static bool IsPlainSerializable(Type t)
-        {
-            return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t)
-                && (t.Namespace == null || !t.Namespace.StartsWith("System"));
-        }
 
         static bool Copyable(Type t)
         {
             if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEvent(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Copyable(t.GetElementType());
             if (IsList(t)) return Copyable(t.GetGenericArguments()[0]);
-            return IsPlainSerializable(t);
+            return false;
         }
 
         static object CopyValue(object v, Dictionary<object, object> map)
@@ -123,13 +118,7 @@ namespace UnityEngine
                 foreach (object x in (IList)v) r.Add(CopyValue(x, map));
                 return r;
             }
-            if (!IsPlainSerializable(t)) return v;
-            object n = Activator.CreateInstance(t, true);
-            for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
-                foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && Copyable(f.FieldType) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                        f.SetValue(n, CopyValue(f.GetValue(v), map));
-            return n;
+            return v;
         }
     }
 }

@@ -20,11 +20,9 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position;
         public Vector2 delta;
-        public InputButton button;
     }
 
     public interface IEventSystemHandler { }

@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public override int width { get { return w; } }
         public override int height { get { return h; } }
-        public TextureFormat format { get { return fmt; } }
 
         public bool Resize(int width, int height)
         {
@@ -85,7 +84,6 @@ namespace UnityEngine
 
         // Nothing to upload: the pixels above are the texture.
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         public bool LoadImage(byte[] data)
         {
@@ -128,8 +126,6 @@ namespace UnityEngine
         }
 
         // Nothing is drawn here, so the frame read (the active render texture, else the screen) is blank.
-        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
-
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             RenderTexture rt = RenderTexture.active;
@@ -154,14 +150,10 @@ namespace UnityEngine
     {
         Texture2D tex;
         Rect r;
-        Vector2 piv;
         public Texture2D texture { get { return tex; } }
         public Rect rect { get { return r; } }
-        public Vector2 pivot { get { return piv; } }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             if (texture == null || rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
             {
@@ -169,7 +161,7 @@ namespace UnityEngine
                 return null;
             }
             Sprite s = new Sprite();
-            s.tex = texture; s.r = rect; s.piv = pivot;
+            s.tex = texture; s.r = rect;
             return s;
         }
     }
@@ -205,7 +197,6 @@ namespace UnityEngine
     // The first read of material(s) gives this renderer its own copies, as in Unity.
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
         [NonSerialized] bool instanced;
 
@@ -226,10 +217,9 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
         }
-        public Material material { get { Instance(); return sharedMaterial; } set { instanced = true; sharedMaterial = value; } }
-        public Material[] materials { get { Instance(); return (Material[])sharedMaterials.Clone(); } set { instanced = true; sharedMaterials = (Material[])value.Clone(); } }
+        public Material material { get { Instance(); return sharedMaterial; } }
+        public Material[] materials { get { Instance(); return (Material[])sharedMaterials.Clone(); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -260,39 +250,21 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
     }
 
-    public struct RaycastHit { public Collider collider; public Vector3 point; }
-    public struct RaycastHit2D { public Collider2D collider; public Vector2 point; }
+    public struct RaycastHit { public Collider collider; }
+    public struct RaycastHit2D { public Collider2D collider; }
 
-    // A collider is hit where the host placed it: ScreenArea is the screen rectangle it covers.
-    public class Collider : Component
-    {
-        internal static readonly List<Collider> all = new List<Collider>();
-        public Collider() { all.Add(this); }
-        public bool enabled = true;
-        public Rect ScreenArea;
-    }
+    // Nothing places a collider here, so a raycast hits nothing.
+    public class Collider : Component { }
     public class BoxCollider : Collider { }
 
-    public class Collider2D : Behaviour
-    {
-        internal static readonly List<Collider2D> all = new List<Collider2D>();
-        public Collider2D() { all.Add(this); }
-        public Rect ScreenArea;
-    }
-    public class BoxCollider2D : Collider2D { }
+    public class Collider2D : Behaviour { }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
-            Collider.all.RemoveAll(c => c == null);
             hitInfo = new RaycastHit();
-            Vector2 p = ray.origin;
-            hitInfo.collider = Collider.all.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.ScreenArea.Contains(p));
-            hitInfo.point = ray.origin;
-            return hitInfo.collider != null;
+            return false;
         }
     }
 
@@ -300,11 +272,7 @@ namespace UnityEngine
     {
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
-            Collider2D.all.RemoveAll(c => c == null);
-            RaycastHit2D hit = new RaycastHit2D();
-            hit.collider = Collider2D.all.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.ScreenArea.Contains(origin));
-            hit.point = origin;
-            return hit;
+            return new RaycastHit2D();
         }
     }
 
@@ -345,7 +313,6 @@ namespace UnityEngine
         bool playing;
         public float requestedFPS;
 
-        public WebCamTexture() { }
         public WebCamTexture(int requestedWidth, int requestedHeight) { }
 
         Texture2D Frame()
@@ -395,7 +362,7 @@ namespace UnityEngine
         static bool full;
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static bool fullScreen { get { return full; } set { full = value; } }
+        public static bool fullScreen { get { return full; } }
         public static int sleepTimeout = SleepTimeout.SystemSetting;
         public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; full = fullscreen; }
     }

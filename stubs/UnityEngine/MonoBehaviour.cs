@@ -19,7 +19,6 @@ namespace UnityEngine
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
             return StandIn.StartCoroutine(this, (IEnumerator)r, methodName);
         }
-        public void StopCoroutine(string methodName) { StandIn.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { StandIn.StopCoroutines(this, null); }
     }
 
@@ -33,12 +32,9 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -55,10 +51,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }

@@ -104,7 +104,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values().ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-        public static void DeleteAll() { Values().Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -143,9 +142,7 @@ namespace UnityEngine
             held[button] = down;
             if (down) downFrame[button] = EventFrame;
         }
-        public static void SetMousePosition(Vector3 position) { mouse = position; }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-        public static void SetTouches(params Touch[] current) { touches = current ?? new Touch[0]; }
 
         internal static void Clear()
         {
@@ -159,12 +156,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { Object o; return StandIn.resources.TryGetValue(path, out o) && o ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Load(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
         public static AsyncOperation UnloadUnusedAssets() { GC.Collect(); return new AsyncOperation(); }
     }
 }
@@ -188,6 +179,5 @@ namespace UnityEngine
         readonly string m_Text;
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
     }
 }

@@ -326,7 +326,7 @@ namespace UnityEngine
             c.frame = inFrame ? Time.frameCount : Time.frameCount + 1;
             if (y is WaitForSeconds) c.until = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is WaitForEndOfFrame) c.frame = inFrame && !endOfFrame ? Time.frameCount : Time.frameCount + 1;
-            else if (y is IEnumerator && !(y is CustomYieldInstruction)) c.wait = StartCoroutine(c.owner, (IEnumerator)y, null);
+            else if (y is IEnumerator) c.wait = StartCoroutine(c.owner, (IEnumerator)y, null);
         }
 
         internal static void Finish(Coroutine c)

@@ -12,14 +12,14 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        [SerializeField] string m_Text = string.Empty;
+        string m_Text = string.Empty;
         public string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        [SerializeField] float m_FillAmount = 1f;
+        float m_FillAmount = 1f;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
@@ -30,12 +30,12 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
+        bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public virtual bool IsInteractable() { return m_Interactable; }
-        protected bool Pressable(PointerEventData e)
+        protected bool Pressable()
         {
-            return (e == null || e.button == PointerEventData.InputButton.Left) && IsActive() && IsInteractable();
+            return IsActive() && IsInteractable();
         }
     }
 
@@ -45,7 +45,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (Pressable(eventData)) onClick.Invoke();
+            if (Pressable()) onClick.Invoke();
         }
     }
 
@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        [SerializeField] string m_Text = string.Empty;
+        string m_Text = string.Empty;
         public string text
         {
             get { return m_Text; }
@@ -73,8 +73,8 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        [SerializeField] ToggleGroup m_Group;
-        [SerializeField] bool m_IsOn;
+        ToggleGroup m_Group;
+        bool m_IsOn;
 
         public ToggleGroup group
         {
@@ -108,7 +108,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (Pressable(eventData)) isOn = !isOn;
+            if (Pressable()) isOn = !isOn;
         }
     }
 
@@ -133,7 +133,7 @@ namespace UnityEngine.UI
     {
         public class ScrollEvent : UnityEvent<float> { }
         public ScrollEvent onValueChanged = new ScrollEvent();
-        [SerializeField] float m_Value;
+        float m_Value;
         public float value
         {
             get { return m_Value; }

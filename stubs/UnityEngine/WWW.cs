@@ -22,18 +22,15 @@ namespace UnityEngine
             parts.Add(p);
         }
 
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null); }
 
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName)
         {
             bool png = contents.Length > 8 && contents[0] == 0x89 && contents[1] == 'P' && contents[2] == 'N' && contents[3] == 'G';
             Part p = new Part();
             p.Name = fieldName; p.Data = contents;
             p.File = fileName ?? fieldName + (png ? ".png" : ".dat");
-            p.Mime = mimeType ?? (png ? "image/png" : "application/octet-stream");
+            p.Mime = (png ? "image/png" : "application/octet-stream");
             parts.Add(p);
             multipart = true;
         }
@@ -162,7 +159,6 @@ namespace UnityEngine
 
         public override bool keepWaiting { get { return !done; } }
         public bool isDone { get { return done; } }
-        public string url { get { return address; } }
         public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done ? result : new byte[0]; } }
 
