@@ -217,7 +217,6 @@ public class PavingTests : AppTest
 		Assert.Equal(100, IrregularController.UserIrregular.Height);
 		Assert.Equal(2f, IrregularController.UserIrregular.SizeScaleValue);
 
-		PinhuaController.UserController.IsChangeTexture = true;
 		Run("click RejectBtn", "toggle Color/1 on");
 		Run("toggle ProductList/P1001 on");
 		WaitPick("P1001");
@@ -324,7 +323,6 @@ public class PavingTests : AppTest
 		Run("toggle ProductList/P1001 on");
 		WaitPick("P1001");
 		CombinationClass.CmbObject.IsChangeTexture = false;
-		PinhuaController.UserController.IsChangeTexture = true;
 		Run("toggle ProductList/P1002 on");
 		WaitPick("P1002");
 		Run("click UIWindow/PlanBtn");
