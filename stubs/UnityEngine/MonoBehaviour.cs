@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal bool awoken, started, onEnabled;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -17,9 +17,9 @@ namespace UnityEngine
             if (m == null) m = StandIn.FindMethod(GetType(), methodName, 1 - (value == null ? 0 : 1));
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
-            return StandIn.StartCoroutine(this, (IEnumerator)r, methodName);
+            return StandIn.StartCoroutine(this, (IEnumerator)r);
         }
-        public void StopAllCoroutines() { StandIn.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { StandIn.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }
@@ -41,7 +41,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method;
         internal bool done;
         internal object wait;
         internal int frame;

@@ -204,7 +204,7 @@ namespace UnityEngine
             {
                 MonoBehaviour b = c as MonoBehaviour;
                 if (b == null) continue;
-                StopCoroutines(b, null);
+                StopCoroutines(b);
                 if (b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
             }
             foreach (Transform ch in g.transform.children.ToArray())
@@ -262,7 +262,7 @@ namespace UnityEngine
             if (b != null)
             {
                 if (b.awoken && !b.destroyed) Send(b, "OnDestroy");
-                StopCoroutines(b, null);
+                StopCoroutines(b);
                 behaviours.Remove(b);
             }
             c.destroyed = true;
@@ -290,13 +290,13 @@ namespace UnityEngine
             try
             {
                 IEnumerator r = m.Invoke(b, null) as IEnumerator;
-                if (r != null) StartCoroutine(b, r, null);
+                if (r != null) StartCoroutine(b, r);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!owner || owner.go.isAsset || !owner.go.activeInHierarchy)
@@ -305,7 +305,7 @@ namespace UnityEngine
                 return null;
             }
             Coroutine c = new Coroutine();
-            c.owner = owner; c.routine = routine; c.method = method;
+            c.owner = owner; c.routine = routine;
             coroutines.Add(c);
             Step(c);
             return c;
@@ -326,7 +326,7 @@ namespace UnityEngine
             c.frame = inFrame ? Time.frameCount : Time.frameCount + 1;
             if (y is WaitForSeconds) c.until = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is WaitForEndOfFrame) c.frame = inFrame && !endOfFrame ? Time.frameCount : Time.frameCount + 1;
-            else if (y is IEnumerator) c.wait = StartCoroutine(c.owner, (IEnumerator)y, null);
+            else if (y is IEnumerator) c.wait = StartCoroutine(c.owner, (IEnumerator)y);
         }
 
         internal static void Finish(Coroutine c)
@@ -356,10 +356,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string method)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
-                if (ReferenceEquals(c.owner, owner) && (method == null || c.method == method))
+                if (ReferenceEquals(c.owner, owner))
                     Finish(c);
         }
     }
