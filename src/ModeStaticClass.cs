@@ -58,6 +58,12 @@ public class ModeStaticClass : MonoBehaviour
 		}
 	}
 
+	void Start()
+	{
+		// Hands the stored reflection depths and shadow to the grout panel once, when the model is ready.
+		RejectController.Init.InitializeReject();
+	}
+
 	public GameObject GetGameObject(string name)
 	{
 		for (int i = 0; i < PavingObjects.Length; i++)

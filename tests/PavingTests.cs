@@ -180,11 +180,11 @@ public class PavingTests : AppTest
 		OpenPaving();
 		RejectController rc = RejectController.Init;
 		Assert.Same(rc.ZhuanfengList[1], Mat("Model/Floor", 0).GetTexture("_ZhuanFeng"));
-		Run("click RejectBtn", "wait 1");
-		Assert.Equal(new Vector2(0, -20), rc.RejectWindows.anchoredPosition);
 		Material refl = ModeStaticClass.ModeClass.Reflection;
 		Assert.Equal(0.5f, refl.color.a);
 		Assert.Equal(0.3f, Mat("Model/WallReflection", 0).color.a, 3);
+		Run("click RejectBtn", "wait 1");
+		Assert.Equal(new Vector2(0, -20), rc.RejectWindows.anchoredPosition);
 		Assert.True(rc.ShadowToggle.isOn);
 
 		Run("toggle Size/2 on", "toggle Color/2 on", "click AllBtn");
@@ -206,6 +206,10 @@ public class PavingTests : AppTest
 		Assert.Equal(0.2f, refl.color.a);
 		Assert.Equal(0.9f, rc.WallReflectionDepth);
 		Assert.False(rc.RejectWindows.gameObject.activeSelf || rc.RejectBtn.GetComponent<Toggle>().isOn);
+		Run("click RejectBtn", "wait 1");
+		Assert.Equal(0.2f, rc.FloorReflectionScrollbar.value);
+		Run("click CanelBtn", "wait 1");
+		Assert.Equal(0.2f, refl.color.a);
 	}
 
 	[Fact]
