@@ -32,7 +32,7 @@ public class LoginController : MonoBehaviour {
 	/// <summary>
 	/// 服务器地址
 	/// </summary>
-	public static string NetWorkUrl = "http://api.example";
+	public static string NetWorkUrl = "https://api.example";
 
 	/// <summary>
 	/// 用户选择角色参数
@@ -113,6 +113,11 @@ public class LoginController : MonoBehaviour {
 	///  已下载的量
 	/// </summary>
 	private int DownProgress = 0;
+
+	/// <summary>
+	/// 有文件下载失败
+	/// </summary>
+	private bool DownFailed = false;
 
 	/// <summary>
 	/// 下载线程
@@ -377,7 +382,7 @@ public class LoginController : MonoBehaviour {
 								PlayerPrefs.DeleteKey("OldPassword");
 							}
 						}
-						PlayerPrefs.SetString(UserName,Password);
+						PlayerPrefs.SetString(UserName,GlobeClass.MD5Encrypt(UserName+Password));
 						UserDataHelper.ExpirationTime = DateTime.Parse(Results[5]);
 						UserDataHelper.User_Name = UserName;
 						UserDataHelper.Brand = Results[0];
@@ -492,7 +497,7 @@ public class LoginController : MonoBehaviour {
 			//本地判断
 			if(PlayerPrefs.HasKey(UserName))
 			{
-				if(PlayerPrefs.GetString(UserName) == Password)
+				if(PlayerPrefs.GetString(UserName) == GlobeClass.MD5Encrypt(UserName+Password))
 				{
 					string Brand = DataHelper.GetBrand(UserName);
 					if(Brand != string.Empty)
@@ -1368,11 +1373,15 @@ public class LoginController : MonoBehaviour {
 			}
 			LoaclFilesHash.Clear();
 		}
-		if(File.Exists(FilePath+"/"+UserDataHelper.Brand+"/zips.xml"))
+		//有文件下载失败时保留旧的索引，下次同步重新下载
+		if(!DownFailed)
 		{
-			File.Delete(FilePath+"/"+UserDataHelper.Brand+"/zips.xml");
+			if(File.Exists(FilePath+"/"+UserDataHelper.Brand+"/zips.xml"))
+			{
+				File.Delete(FilePath+"/"+UserDataHelper.Brand+"/zips.xml");
+			}
+			File.Move(FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml",FilePath+"/"+UserDataHelper.Brand+"/zips.xml");
 		}
-		File.Move(FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml",FilePath+"/"+UserDataHelper.Brand+"/zips.xml");
 		DownProgress++;
 	}
 
@@ -1392,7 +1401,7 @@ public class LoginController : MonoBehaviour {
 			{
 				Screen.sleepTimeout = SleepTimeout.SystemSetting;
 				Application.runInBackground = false;
-				PlayerPrefs.SetInt("IsDown",1);
+				PlayerPrefs.SetInt("IsDown",DownFailed ? -1 : 1);
 				SceneManager.LoadScene("PeiZhuan");
 			}
 		}
@@ -1424,16 +1433,18 @@ public class LoginController : MonoBehaviour {
 				Directory.CreateDirectory(filePath);
 			}
 			//读取数据
-			Stream responseStream = req.GetResponse().GetResponseStream();
-			int readSize = responseStream.Read(filedata,0,Length);
-			FileStream filestream = new FileStream(tempFile,FileMode.Create);
-			while(readSize > 0)
+			using(Stream responseStream = req.GetResponse().GetResponseStream())
 			{
-				filestream.Write(filedata,0,readSize);
-				readSize = responseStream.Read(filedata,0,Length);
+				int readSize = responseStream.Read(filedata,0,Length);
+				using(FileStream filestream = new FileStream(tempFile,FileMode.Create))
+				{
+					while(readSize > 0)
+					{
+						filestream.Write(filedata,0,readSize);
+						readSize = responseStream.Read(filedata,0,Length);
+					}
+				}
 			}
-			responseStream.Close();
-			filestream.Close();
 			if(File.Exists(tempFile))
 			{
 				if(File.Exists(saveFile))
@@ -1443,6 +1454,7 @@ public class LoginController : MonoBehaviour {
 		}
 		catch(Exception ex)
 		{
+			DownFailed = true;
 			Debug.Log(ex.Message+":"+uri);
 		}
 	}

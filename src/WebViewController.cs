@@ -39,8 +39,8 @@ public class WebViewController : MonoBehaviour {
 			//设置网页url
 			WebObject.GetComponent<WebUIComponent>().Source = new Uri(Url);
 			
-		} catch  {
-			
+		} catch (Exception e) {
+			Debug.LogException(e);
 		}
 		return WebObject;
 	}
@@ -85,8 +85,8 @@ public class WebViewController : MonoBehaviour {
 			//设置网页url
 			WebObject.GetComponent<WebUIComponent>().Source = new Uri(Url);
 			
-		} catch {
-			
+		} catch (Exception e) {
+			Debug.LogException(e);
 		}
 		return WebObject;
 	}

@@ -98,6 +98,8 @@ public class ComponentTests : AppTest
 		Assert.Equal(a.GetHashCode(), new UniWebViewEdgeInsets(1, 2, 3, 4).GetHashCode());
 		Assert.True(a != new UniWebViewEdgeInsets(1, 2, 4, 3));
 		Assert.False(a.Equals(null));
+		UniWebViewEdgeInsets none = null;
+		Assert.True(none == null && a != null && !(null == a));
 	}
 
 	[Fact]

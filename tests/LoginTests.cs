@@ -172,6 +172,7 @@ public class LoginTests : AppTest
 	[Fact]
 	public void SignInErrorReplies()
 	{
+		Assert.StartsWith("https://", LoginController.NetworkApi);
 		Assert.Contains("| The user does not exist", Login("nobody", "x"));
 		Assert.Contains("| Password error", Run("click OkButton") + Login("demo", "wrong"));
 		ServerLogin("demo", "demo123");
@@ -230,6 +231,15 @@ public class LoginTests : AppTest
 		WaitFor(PeiZhuan, 60f);
 		Assert.True(File.Exists(Files + "1/home.html"));
 		Assert.False(File.Exists(Application.persistentDataPath + "/escaped.html"));
+		// A changed file that fails to download keeps the old index, so the next sync asks again.
+		Restart();
+		Hosts(Port);
+		Login("demo", "demo123");
+		Fake("rlistxml", "<note><xml title=\"1/home.html\" url=\"" + url + ".gone\" version=\"2\"/></note>");
+		Run("click OkButton");
+		WaitFor(PeiZhuan, 60f);
+		Assert.Contains("version=\"1\"", File.ReadAllText(Files + "1/zips.xml"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("IsDown"));
 	}
 
 	[Fact]
@@ -256,6 +266,7 @@ public class LoginTests : AppTest
 		SignedInBefore("1", "111008", "2020-01-01");
 		Login("demo", "demo123");
 		Run("click CanelButton");
+		Assert.NotEqual("demo123", PlayerPrefs.GetString("demo"));
 		Restart();
 		Hosts(1);
 		Assert.Contains("| User name has never landed", Login("nobody", "x"));
@@ -273,7 +284,7 @@ public class LoginTests : AppTest
 		Login("demo", "demo123");
 		Assert.True(PeiZhuan() && PlayerPrefs.GetInt("OfflineLoginSum") == 1);
 		Restart();
-		PlayerPrefs.SetString("olduser", "pw");
+		PlayerPrefs.SetString("olduser", GlobeClass.MD5Encrypt("olduserpw"));
 		Assert.Contains("| Local record error", Login("olduser", "pw"));
 		DataHelper.SetBrandAndIsInvitecode("olduser", "1", "111008", "", "4");
 		Assert.Contains("| Local record expired", Run("click OkButton") + Login("olduser", "pw"));

@@ -82,7 +82,7 @@ public class ProductTests : AppTest
 
 		Texture2D qr = (Texture2D)Player.Find("QrCodeImage").GetComponent<RawImage>().texture;
 		string url = new ZXing.BarcodeReader().Decode(qr.GetPixels32(), qr.width, qr.height).Text;
-		Assert.Equal("http://api.example/front/?a=product&id=P1001&brandid=1", url);
+		Assert.Equal("https://api.example/front/?a=product&id=P1001&brandid=1", url);
 
 		shown = Run("toggle ContentBtnList/xiaoguo1 on", "show");
 		Assert.Contains("ProductContent/Image: image 32x24", shown);

@@ -1,4 +1,4 @@
-// Stands in for Unity's WWW and WWWForm: http(s) GET/POST on a worker thread and file:// reads; STANDIN_HOSTS sends the named hosts to this machine.
+// Stands in for Unity's WWW and WWWForm: http(s) GET/POST on a worker thread and file:// reads; STANDIN_HOSTS sends the named hosts to this machine (as plain HTTP).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -139,6 +139,7 @@ namespace UnityEngine
         }
 
         // STANDIN_HOSTS=host=addr:port[,host2=addr2]: only those hosts and this machine are reached.
+        // The replacement server there speaks plain HTTP: TLS is not rebuilt, so https goes to it as http.
         static Uri Route(string url)
         {
             UriBuilder b = new UriBuilder(url);
@@ -149,6 +150,7 @@ namespace UnityEngine
                     string[] kv = pair.Split('=');
                     if (kv.Length != 2 || !string.Equals(kv[0].Trim(), b.Host, StringComparison.OrdinalIgnoreCase)) continue;
                     string[] hp = kv[1].Trim().Split(':');
+                    b.Scheme = "http"; b.Port = -1;
                     b.Host = hp[0];
                     if (hp.Length > 1) b.Port = int.Parse(hp[1]);
                     return b.Uri;
