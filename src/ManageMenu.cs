@@ -315,6 +315,11 @@ public class ManageMenu : MonoBehaviour
 		using (WWW w = new WWW(GlobeClass.GetUpdateXML_Path(), form))
 		{
 			yield return w;
+			if (!string.IsNullOrEmpty(w.error))
+			{
+				UguiMessageBox.Show("Message", "Network error, please try again");
+				yield break;
+			}
 
 			XmlDocument d = new XmlDocument();
 			// A null resolver keeps external entities and DTDs in the downloaded XML from being
@@ -329,8 +334,8 @@ public class ManageMenu : MonoBehaviour
 				// Only the Edition whose name equals the current platform string is compared.
 				if (s.Attributes["name"].Value == Application.platform.ToString())
 				{
-					// Versions compare as floats, so "1.10" counts as lower than "1.9".
-					if (float.Parse(s.Attributes["version"].Value) > GlobeClass.CurrVersion)
+					// Versions compare part by part, whatever the locale, so "1.10" counts as higher than "1.9".
+					if (new Version(s.Attributes["version"].Value) > new Version(LoginController.ApplicationVersion))
 					{
 						UguiMessageBox.Show("Message", "New version found, update?", UguiMessageButtonStyle.OkAndCanel, (MessageButton) =>
 						{

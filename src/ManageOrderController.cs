@@ -104,9 +104,10 @@ public class ManageOrderController : MonoBehaviour
     //---------------------------------------------------------------------
     public void OtherExpensesEndEdit()
     {
-        // An empty field would make float.Parse in CalculateTotal throw, so it is reset to "0"
-        // before the total is worked out.
-        if (OtherExpenses.text == string.Empty) OtherExpenses.text = "0";
+        // A field that holds no number (empty, "." or "-") would make float.Parse in CalculateTotal
+        // throw, so it is reset to "0" before the total is worked out.
+        float expenses;
+        if (!float.TryParse(OtherExpenses.text, out expenses)) OtherExpenses.text = "0";
         CalculateTotal();
     }
     //---------------------------------------------------------------------

@@ -9,6 +9,9 @@ using Xunit;
 /// <summary>Issue 7: the Manage scene's jobs, from sign-in and the main menu's Manage button.</summary>
 public class ManageTests : AppTest
 {
+	readonly string version = LoginController.ApplicationVersion, url = LoginController.NetWorkUrl;
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
 	public ManageTests()
 	{
 		Time.timeScale = 3f;
@@ -17,7 +20,9 @@ public class ManageTests : AppTest
 	public override void Dispose()
 	{
 		Environment.SetEnvironmentVariable("STANDIN_SAVE_PATH", null);
-		GlobeClass.CurrVersion = float.Parse(LoginController.ApplicationVersion, CultureInfo.InvariantCulture);
+		LoginController.ApplicationVersion = version;
+		LoginController.NetWorkUrl = url;
+		CultureInfo.CurrentCulture = culture;
 		base.Dispose();
 	}
 
@@ -294,6 +299,8 @@ public class ManageTests : AppTest
 		s = Run("show");
 		Assert.Contains("WallPanel/SumText: 165\n", s);
 		Assert.Contains("WallPanel/TotalText: 1650.0", s);
+		s = Run("type WallPanel/HouseHeight 2.8", "click WallPanel/SumbitBtn", "show");
+		Assert.Contains("WallPanel/SumText: 188\n", s);
 		Answers("The total area of doors and windows is greater", "type DoorSum 20", "click WallPanel/SumbitBtn");
 		Answers("Please enter room length", "toggle FloorBtn on", "click FloorPanel/SumbitBtn");
 		JSQController jsq = JSQController.UserJSQ;
@@ -364,11 +371,17 @@ public class ManageTests : AppTest
 		Answers("Cleanup success", "click CleraCacheBtn");
 		Assert.False(Directory.Exists(Path.Combine(Data, "cache")));
 		Answers("You are already using the latest version", "click UpdateBtn");
-		GlobeClass.CurrVersion = 3.9f;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Answers("You are already using the latest version", "click UpdateBtn");
+		CultureInfo.CurrentCulture = culture;
+		LoginController.ApplicationVersion = "3.9";
 		Answers("New version found, update?", "click UpdateBtn");
 		Assert.Contains("http://www.vendor.example/download/pc", StandIn.OpenedUrls);
 		Assert.True(StandIn.QuitRequested);
 		Run("click HelpBtn");
 		Shown("/help/ManageHelp.html");
+		File.WriteAllText(Data + "/update.xml", "<EditionInformation><Edition name=\"WindowsPlayer\" version=\"3.10\" link=\"x\" /></EditionInformation>");
+		LoginController.NetWorkUrl = "file://" + Data;
+		Answers("New version found, update?", "click UpdateBtn");
 	}
 }
