@@ -31,7 +31,6 @@ public static class GlobeClass
 	public static string UserProductPid = "user";
 
 	public static float AnimSpeed = 0.3f;
-	public static float CurrVersion = float.Parse(LoginController.ApplicationVersion, System.Globalization.CultureInfo.InvariantCulture);
 
 	/// <summary>
 	/// Where a user gets more permissions.
