@@ -82,8 +82,8 @@ public class Product : MonoBehaviour
 
     IEnumerator GetXiLie1()
     {
-       // The width starts at 0 and is tweened to 980 below, so the strip appears to slide open.
-       XiLie1.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 49);
+       // The ScrollView's width starts at 0 and is tweened to 980 below, so the strip appears to slide open.
+       XiLie1.transform.Find("ScrollView").GetComponent<RectTransform>().sizeDelta = new Vector2(0, 49);
         GlobeClass.SetProductMenuAndContent();
         foreach (XmlNode node in GlobeClass.ProductMenuNodes)
         {

@@ -84,6 +84,10 @@ public class ProductConllection : MonoBehaviour {
 		{
 			ProductConllectionItem Item = (ProductConllectionItem)Items[i];
 
+			// A favourite whose product is not in the loaded product XML is skipped.
+			if (!ProductList.ContainsKey(Item.PId))
+				continue;
+
 			ProductItem PItem = (ProductItem)ProductList[Item.PId];
 
 			GameObject go = Instantiate(Resources.Load("ProductBase")) as GameObject;
@@ -178,6 +182,10 @@ public class ProductConllection : MonoBehaviour {
 
 				break;
 			}
+		}
+		else
+		{
+			UguiMessageBox.Show("Message","Failed");
 		}
 	}
 

@@ -63,8 +63,8 @@ public class uguiShowProduct : MonoBehaviour {
 			ProductShowObject.GetComponent<uguiShowProduct> ().ProductText.text = productext;
 		}
 		ProductShowObject.GetComponent<uguiShowProduct> ().ProductImage.sprite = image;
-		float imageWidth = image.texture.width;
-		float imegeHeight = image.texture.height;
+		float imageWidth = image.rect.width;
+		float imegeHeight = image.rect.height;
 		ProductShowObject.GetComponent<uguiShowProduct> ().SetProductImageSize (imageWidth, imegeHeight);
 	}
 
@@ -139,7 +139,11 @@ public class uguiShowProduct : MonoBehaviour {
 				// The scroll rect is turned off during a two-finger gesture so a pinch does not
 				// also pan the image.
 				SR.enabled = false;
-				if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved) {  
+				// A new pinch starts from the fingers' current positions, not those of an earlier gesture.
+				if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began) {
+					oldPosition1 = Input.GetTouch(0).position;
+					oldPosition2 = Input.GetTouch(1).position;
+				} else if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved) {  
 					Vector2 nowPosition1 = Input.GetTouch(0).position;
 					Vector2 nowPosition2 = Input.GetTouch(1).position;
 					// True means the fingers moved closer or stayed the same distance, so the

@@ -138,6 +138,10 @@ public class ProductTests : AppTest
 	public void FavouritesListShowDeleteAndNeedOnlineSignIn()
 	{
 		OpenProduct();
+		// A favourite whose product the catalogue lacks is skipped; the ones after it still show.
+		Server.Rows("favorite")[0]["proid"] = "P0";
+		Assert.Contains("List/2*P1003", Run("click ConllectionBtn", "wait 0.5", "show", "click CollectionCanvas(Clone)/CloseBtn"));
+		Server.Rows("favorite")[0]["proid"] = "P1001";
 		string shown = Run("click ConllectionBtn", "wait 0.5", "show");
 		Assert.Contains("List/1*P1001/MainPanel/ProductName: Carrara White 600", shown);
 		Assert.Contains("List/2*P1003/Image: image 16x16", shown);
