@@ -89,27 +89,39 @@ public class DIYShare : MonoBehaviour
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 180, 0);
         // Waiting one frame after each rotation lets the camera render into RT before it is read.
         yield return new WaitForEndOfFrame();
-        Front = GetRTPixels(RT).EncodeToJPG();
+        Texture2D Face = GetRTPixels(RT);
+        Front = Face.EncodeToJPG();
+        Destroy(Face);
         //Back
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 0, 0);
         yield return new WaitForEndOfFrame();
-        Back = GetRTPixels(RT).EncodeToJPG();
+        Face = GetRTPixels(RT);
+        Back = Face.EncodeToJPG();
+        Destroy(Face);
         //Left
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, -90, 0);
         yield return new WaitForEndOfFrame();
-        Left = GetRTPixels(RT).EncodeToJPG();
+        Face = GetRTPixels(RT);
+        Left = Face.EncodeToJPG();
+        Destroy(Face);
         //Right
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 90, 0);
         yield return new WaitForEndOfFrame();
-        Right = GetRTPixels(RT).EncodeToJPG();
+        Face = GetRTPixels(RT);
+        Right = Face.EncodeToJPG();
+        Destroy(Face);
         //Top
         PanoramicCamera.transform.localRotation = Quaternion.Euler(-90, 180, 0);
         yield return new WaitForEndOfFrame();
-        Up = GetRTPixels(RT).EncodeToJPG();
+        Face = GetRTPixels(RT);
+        Up = Face.EncodeToJPG();
+        Destroy(Face);
         //Down
         PanoramicCamera.transform.localRotation = Quaternion.Euler(90, 180, 0);
         yield return new WaitForEndOfFrame();
-        Down = GetRTPixels(RT).EncodeToJPG();
+        Face = GetRTPixels(RT);
+        Down = Face.EncodeToJPG();
+        Destroy(Face);
 
 
         Destroy(PanoramicCamera);

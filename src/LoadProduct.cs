@@ -278,6 +278,7 @@ public class LoadProduct : MonoBehaviour
     public void RefreshZDYHP()
     {
         XilieName = "ZDYHP";
+        StopCoroutine("GetZDYHP");
         StartCoroutine("GetZDYHP");
     }
 
@@ -357,10 +358,9 @@ public class LoadProduct : MonoBehaviour
         }
         ProductType = "public";
         UIController.UIObject.BottomMiddle.transform.parent.gameObject.SetActive(true);
-        // Combination textures are keyed by a fixed prefix, an @, and the file name without its
-        // extension, so reselecting the same image skips reloading it; a name such as a.b.png keys
-        // on "a" only.
-        if (TextureController.UserTexture.SelectTextureName != "组合铺贴@" + name.Split('.')[0])
+        // Combination textures are keyed by a fixed prefix, an @, and the file name, so
+        // reselecting the same image skips reloading it.
+        if (TextureController.UserTexture.SelectTextureName != "组合铺贴@" + name)
         {
             WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetZDYHP_Path()+"/"+name));
             yield return LoadTexture;
@@ -368,7 +368,7 @@ public class LoadProduct : MonoBehaviour
             {
                 int w = LoadTexture.texture.width;
                 int h = LoadTexture.texture.height;
-                TextureController.UserTexture.SelectTextureName = "组合铺贴@" + name.Split('.')[0];
+                TextureController.UserTexture.SelectTextureName = "组合铺贴@" + name;
                 // A combination image is applied at twice its pixel size, for example 512 by 256
                 // pixels becomes 1024 by 512.
                 TextureController.UserTexture.SetSelectTexture(GlobeClass.ApplyTextureByTexture(LoadTexture.texture), w * 2, h * 2);
@@ -757,7 +757,7 @@ public class LoadProduct : MonoBehaviour
                         UIController.UIObject.BottomMiddle.transform.parent.gameObject.SetActive(false);
                     }
                     // The name is set before the load finishes, so a quick second click on the
-                    // same product takes the no-reload path even if this load later fails.
+                    // same product takes the no-reload path; a failed load clears it again.
                     TextureController.UserTexture.SelectTextureName = id;
                     yield return LoadTexture;
                     if (string.IsNullOrEmpty(LoadTexture.error))
@@ -806,6 +806,10 @@ public class LoadProduct : MonoBehaviour
                                 PinhuaController.UserController.ChangeTexture();
                             }
                         }
+                    }
+                    else
+                    {
+                        TextureController.UserTexture.SelectTextureName = string.Empty;
                     }
                     break;
                 }
@@ -859,14 +863,14 @@ public class LoadProduct : MonoBehaviour
                 if (node.Attributes["title"].Value.ToUpper().Contains(SelectText.ToUpper()) && !(string.IsNullOrEmpty(node.Attributes["puthumb"].Value)))
                 {
                     string ImagePath = "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value);
-                    // User product images are loaded from the user product folder only while the
-                    // custom series is selected.
-                    if (parentid == GlobeClass.UserProductPid)
+                    // User product images are loaded from the user product folder, whichever
+                    // series is selected.
+                    if (node.Attributes["parentid"].Value == GlobeClass.UserProductPid)
                     {
                         ImagePath = "file://" + GlobeClass.EscapeURL(GlobeClass.GetUserProduct_Path() + "/" + node.Attributes["src"].Value);
                     }
                     GameObject ProductObject = Instantiate(Resources.Load("Prefabs/DIYProductBase")) as GameObject;
-                    if (parentid == GlobeClass.UserProductPid)
+                    if (node.Attributes["parentid"].Value == GlobeClass.UserProductPid)
                     {
                         ProductObject.GetComponent<ToggleValueChange>().LongPress += new ToggleValueChange.LongPressEventHandler(DeleteProduct);
                     }

@@ -27,12 +27,12 @@ public class ScanQRcode : MonoBehaviour
 	BarcodeReader QR = null;
 
 	[System.NonSerialized]
-	public bool ScanQRState;
+	public volatile bool ScanQRState;
 
 	public static ScanQRcode UserQR;
 
 	[System.NonSerialized]
-	public string ResultText;
+	public volatile string ResultText;
 
 	public RectTransform Line;
 	public float LineSpeed;
@@ -55,6 +55,11 @@ public class ScanQRcode : MonoBehaviour
 
 	void OnDestroy()
 	{
+		ScanQRState = false;
+		if (CameraTexture != null)
+		{
+			CameraTexture.Stop ();
+		}
 		DisplayPicture.texture = null;
 	}
 
@@ -99,6 +104,14 @@ public class ScanQRcode : MonoBehaviour
 				W = CameraTexture.width;
 				H = CameraTexture.height;
 				
+				// A worker left from an earlier scan ends once it sees ScanQRState cleared; a result
+				// it wrote after that is dropped.
+				if (qrThread != null)
+				{
+					qrThread.Join ();
+				}
+				ResultText = string.Empty;
+
 				ScanQRState = true;
 				
 				Line.gameObject.SetActive (true);

@@ -85,6 +85,9 @@ public class PavingTests : AppTest
 		Image(UserDir + "/UserProduct/U1001_s.jpg", 16, 16);
 		File.WriteAllText(UserDir + "/UserProduct/products_content.xml", "<note><product cid=\"U1001\" parentid=\"0\" title=\"My Slate\" size=\"600x300\" protype=\"private\" src=\"U1001_s.jpg\" puthumb=\"U1001.jpg\" /></note>");
 		OpenPaving();
+		// A search takes each product's own folder, whichever series is selected.
+		Run("type SearchInput slate", "click SearchBtn");
+		Assert.Contains("/UserProduct/U1001_s.jpg", Player.Find("ProductList/U1001").GetComponent<ImageItem>().ImagePath);
 		Run("toggle XiLie1List/user on", "toggle ProductList/U1001 on");
 		WaitPick("U1001");
 		Assert.Equal("public", LoadProduct.LoadProductObject.ProductType);
@@ -100,6 +103,8 @@ public class PavingTests : AppTest
 		Assert.Null(Server.Rows("userproduct").Find(delegate(System.Collections.Generic.Dictionary<string, string> r) { return r["id"] == "U1001"; }));
 		foreach (XmlNode n in GlobeClass.ProductNodes)
 			Assert.NotEqual("U1001", n.Attributes["cid"].Value);
+		Run("type SearchInput MARQ", "click SearchBtn");
+		Assert.DoesNotContain("/UserProduct/", Player.Find("ProductList/P1002").GetComponent<ImageItem>().ImagePath);
 	}
 
 	[Fact]
@@ -113,7 +118,7 @@ public class PavingTests : AppTest
 		Run("click RefreshZDYHPBtn");
 		WaitFor(delegate { return Active("ProductList/mix.jpg"); }, 10);
 		Run("toggle ProductList/mix.jpg on");
-		WaitFor(delegate { return Tex.SelectTextureName == "组合铺贴@mix"; }, 10);
+		WaitFor(delegate { return Tex.SelectTextureName == "组合铺贴@mix.jpg"; }, 10);
 		Assert.True(CombinationClass.CmbObject.IsChangedTexture);
 		Run("click mix.jpg/DeleteBtn");
 		Assert.False(File.Exists(UserDir + "/ZDYHP/mix.jpg") || Active("ProductList/mix.jpg"));
@@ -162,6 +167,16 @@ public class PavingTests : AppTest
 
 			Run("click QRBtn", "click QRWindow/CloseBtn");
 			Assert.False(Active("PavingCanvas/QRWindow") || ScanQRcode.UserQR.ScanQRState);
+
+			// Destroyed while scanning, the scan stops.
+			Image(cam, 64, 64);
+			Environment.SetEnvironmentVariable("STANDIN_CAMERA", cam);
+			ScanQRcode qr = ScanQRcode.UserQR;
+			Run("click QRBtn", "wait 0.1");
+			Assert.True(qr.ScanQRState);
+			UnityEngine.Object.Destroy(qr.gameObject);
+			Run("wait 0.1");
+			Assert.False(qr.ScanQRState);
 		}
 		finally { Environment.SetEnvironmentVariable("STANDIN_CAMERA", null); }
 	}

@@ -17,8 +17,11 @@ namespace UnityEngine
             if (m == null) m = StandIn.FindMethod(GetType(), methodName, 1 - (value == null ? 0 : 1));
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
-            return StandIn.StartCoroutine(this, (IEnumerator)r);
+            Coroutine c = StandIn.StartCoroutine(this, (IEnumerator)r);
+            if (c != null) c.method = methodName;
+            return c;
         }
+        public void StopCoroutine(string methodName) { StandIn.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { StandIn.StopCoroutines(this); }
     }
 
@@ -41,6 +44,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string method;
         internal bool done;
         internal object wait;
         internal int frame;

@@ -362,5 +362,12 @@ namespace UnityEngine
                 if (ReferenceEquals(c.owner, owner))
                     Finish(c);
         }
+
+        internal static void StopCoroutines(MonoBehaviour owner, string method)
+        {
+            foreach (Coroutine c in coroutines.ToArray())
+                if (ReferenceEquals(c.owner, owner) && c.method == method)
+                    Finish(c);
+        }
     }
 }
