@@ -89,39 +89,27 @@ public class DIYShare : MonoBehaviour
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 180, 0);
         // Waiting one frame after each rotation lets the camera render into RT before it is read.
         yield return new WaitForEndOfFrame();
-        Texture2D Face = GetRTPixels(RT);
-        Front = Face.EncodeToJPG();
-        Destroy(Face);
+        Front = EncodeRTPixels(RT);
         //Back
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 0, 0);
         yield return new WaitForEndOfFrame();
-        Face = GetRTPixels(RT);
-        Back = Face.EncodeToJPG();
-        Destroy(Face);
+        Back = EncodeRTPixels(RT);
         //Left
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, -90, 0);
         yield return new WaitForEndOfFrame();
-        Face = GetRTPixels(RT);
-        Left = Face.EncodeToJPG();
-        Destroy(Face);
+        Left = EncodeRTPixels(RT);
         //Right
         PanoramicCamera.transform.localRotation = Quaternion.Euler(0, 90, 0);
         yield return new WaitForEndOfFrame();
-        Face = GetRTPixels(RT);
-        Right = Face.EncodeToJPG();
-        Destroy(Face);
+        Right = EncodeRTPixels(RT);
         //Top
         PanoramicCamera.transform.localRotation = Quaternion.Euler(-90, 180, 0);
         yield return new WaitForEndOfFrame();
-        Face = GetRTPixels(RT);
-        Up = Face.EncodeToJPG();
-        Destroy(Face);
+        Up = EncodeRTPixels(RT);
         //Down
         PanoramicCamera.transform.localRotation = Quaternion.Euler(90, 180, 0);
         yield return new WaitForEndOfFrame();
-        Face = GetRTPixels(RT);
-        Down = Face.EncodeToJPG();
-        Destroy(Face);
+        Down = EncodeRTPixels(RT);
 
 
         Destroy(PanoramicCamera);
@@ -209,6 +197,15 @@ public class DIYShare : MonoBehaviour
         temp.Apply();
 
         return temp;
+    }
+
+    // Each face is encoded, then its texture is destroyed, so a share leaves no texture behind.
+    byte[] EncodeRTPixels(RenderTexture rt)
+    {
+        Texture2D face = GetRTPixels(rt);
+        byte[] jpg = face.EncodeToJPG();
+        Destroy(face);
+        return jpg;
     }
 
     void ClearMemory()

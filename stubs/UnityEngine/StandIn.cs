@@ -356,17 +356,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        // Stops the owner's coroutines: all of them, or those started under the method's name.
+        internal static void StopCoroutines(MonoBehaviour owner, string method = null)
         {
             foreach (Coroutine c in coroutines.ToArray())
-                if (ReferenceEquals(c.owner, owner))
-                    Finish(c);
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, string method)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-                if (ReferenceEquals(c.owner, owner) && c.method == method)
+                if (ReferenceEquals(c.owner, owner) && (method == null || c.method == method))
                     Finish(c);
         }
     }
