@@ -1256,14 +1256,14 @@ public class LoginController : MonoBehaviour {
 	{
 		IsDownStart = true;
 		Hashtable LoaclFilesHash = GetLoaclFiles();
-		XmlDocument Xsl = new XmlDocument();
+		XmlDocument ZipsXml = new XmlDocument();
 		DataHelper DH = new DataHelper();
 		if(!(bool)IsConfig)
 		{
-			Xsl.Load(LoginController.FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml");
-			XmlNodeList SiberiaNodeList = Xsl.SelectSingleNode("note").ChildNodes;
-			DownMaxProgress = SiberiaNodeList.Count + 1;
-			foreach (XmlNode node1 in SiberiaNodeList)
+			ZipsXml.Load(LoginController.FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml");
+			XmlNodeList ZipNodeList = ZipsXml.SelectSingleNode("note").ChildNodes;
+			DownMaxProgress = ZipNodeList.Count + 1;
+			foreach (XmlNode node1 in ZipNodeList)
 			{
 				if(node1.Name == "xml")
 				{
@@ -1306,12 +1306,12 @@ public class LoginController : MonoBehaviour {
 		}
 		else
 		{
-			Xsl.Load(LoginController.FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml");
+			ZipsXml.Load(LoginController.FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml");
 			Hashtable LoaclFilesHash2 = null;
 			LoaclFilesHash2 = GetLoaclFilesVersion();
-			XmlNodeList SiberiaNodeList = Xsl.SelectSingleNode("note").ChildNodes;
-			DownMaxProgress = SiberiaNodeList.Count + 1;
-			foreach (XmlNode node1 in SiberiaNodeList)
+			XmlNodeList ZipNodeList = ZipsXml.SelectSingleNode("note").ChildNodes;
+			DownMaxProgress = ZipNodeList.Count + 1;
+			foreach (XmlNode node1 in ZipNodeList)
 			{
 				if(node1.Name == "xml")
 				{
