@@ -1307,8 +1307,7 @@ public class LoginController : MonoBehaviour {
 		else
 		{
 			ZipsXml.Load(LoginController.FilePath+"/"+UserDataHelper.Brand+"/temp/zips.xml");
-			Hashtable LoaclFilesHash2 = null;
-			LoaclFilesHash2 = GetLoaclFilesVersion();
+			Hashtable LoaclFilesVersionHash = GetLoaclFilesVersion();
 			XmlNodeList ZipNodeList = ZipsXml.SelectSingleNode("note").ChildNodes;
 			DownMaxProgress = ZipNodeList.Count + 1;
 			foreach (XmlNode node1 in ZipNodeList)
@@ -1323,9 +1322,9 @@ public class LoginController : MonoBehaviour {
 					}
 					else
 					{
-						if(LoaclFilesHash2[node1.Attributes["title"].Value] != null)
+						if(LoaclFilesVersionHash[node1.Attributes["title"].Value] != null)
 						{
-							if(LoaclFilesHash2[node1.Attributes["title"].Value].ToString()!=node1.Attributes["version"].Value)
+							if(LoaclFilesVersionHash[node1.Attributes["title"].Value].ToString()!=node1.Attributes["version"].Value)
 							{
 								string FileName = node1.Attributes["title"].Value;
 								string SaveFile = LoginController.FilePath+"/"+FileName;
