@@ -1531,8 +1531,8 @@ public class LoginController : MonoBehaviour {
 		}
 		if(Directory.Exists(LoginController.FilePath+@"/scene"))
 		{
-			FileInfo[] LoaclFiles1 = new DirectoryInfo(LoginController.FilePath+@"/scene").GetFiles();
-			foreach (FileInfo LoaclFile in LoaclFiles1)
+			FileInfo[] SceneFiles = new DirectoryInfo(LoginController.FilePath+@"/scene").GetFiles();
+			foreach (FileInfo LoaclFile in SceneFiles)
 			{
 				if(LoaclFile.Extension != ".unity3d")
 				{
@@ -1543,8 +1543,8 @@ public class LoginController : MonoBehaviour {
 		}
 		if(Directory.Exists(LoginController.FilePath+@"/help"))
 		{
-			FileInfo[] LoaclFiles2 = new DirectoryInfo(LoginController.FilePath+@"/help").GetFiles();
-			foreach (FileInfo LoaclFile in LoaclFiles2)
+			FileInfo[] HelpFiles = new DirectoryInfo(LoginController.FilePath+@"/help").GetFiles();
+			foreach (FileInfo LoaclFile in HelpFiles)
 			{
 				string Key = LoaclFile.FullName.Replace("\\","/").Replace(LoginController.FilePath+"/",string.Empty);
 				LoaclFilesHash.Add(Key,LoaclFile.FullName);
