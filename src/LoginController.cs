@@ -1556,11 +1556,11 @@ public class LoginController : MonoBehaviour {
 	public void CleanCache()
 	{
 		FileInfo[] Files = new DirectoryInfo(Application.temporaryCachePath ).GetFiles("*",SearchOption.AllDirectories);
-		foreach(FileInfo File in Files)
+		foreach(FileInfo CacheFile in Files)
 		{
 			try
 			{
-				System.IO.File.Delete(File.FullName );
+				System.IO.File.Delete(CacheFile.FullName );
 			}
 			catch
 			{
