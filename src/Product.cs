@@ -32,7 +32,6 @@ public class Product : MonoBehaviour
     private string XilieName = string.Empty;
     private string XiLiePid = string.Empty;
     public static string ProductId;
-    static Dictionary<string, int> ju;
     // Use this for initialization
     void Start()
     {
