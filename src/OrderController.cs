@@ -711,17 +711,17 @@ public class OrderController : MonoBehaviour
         ofn.flags = 0x00000008;
         if (WindowsApi.SaveFileName(ofn))
         {
-            string extension = ofn.file;
+            string FilePath = ofn.file;
             // Appends ".jpg" when the chosen name does not already end with it.
-            if (extension.Substring(extension.Length - 4, 4) != ".jpg")
+            if (FilePath.Substring(FilePath.Length - 4, 4) != ".jpg")
             {
-                extension += ".jpg";
+                FilePath += ".jpg";
             }
             // An existing file is never overwritten; the user is asked to pick another name
             // instead.
-            if (!System.IO.File.Exists(extension))
+            if (!System.IO.File.Exists(FilePath))
             {
-                System.IO.File.Copy(PlanPath + "/SceneImage.jpg", extension);
+                System.IO.File.Copy(PlanPath + "/SceneImage.jpg", FilePath);
                 UguiMessageBox.Show("Message", "Success");
             }
             else
