@@ -259,20 +259,20 @@ public class ManageOrderController : MonoBehaviour
     //---------------------------------------------------------------------
     public void CalculateTotal()
     {
-        float Price = 0;
+        float TotalPrice = 0;
         for (int i = 0; i < ProductList.childCount; i++)
         {
             float SingleProductPrice = ProductList.GetChild(i).GetComponent<OrderProduct>().Price;
             // Price times Sum per row, summed over every row currently under ProductList. Rows
             // removed by DeleteProduct are detached first, so they no longer count.
             int SingleProductSum = ProductList.GetChild(i).GetComponent<OrderProduct>().Sum;
-            Price += SingleProductPrice * SingleProductSum;
+            TotalPrice += SingleProductPrice * SingleProductSum;
         }
         // Parses the expenses text on every recalculation, so the field must hold a number here.
         // Example: two items at 12.5 x 3 plus expenses "10" gives 47.5.
-        Price += float.Parse(OtherExpenses.text);
-        Total.text = Price.ToString();
-        OrderTotal = Price;
+        TotalPrice += float.Parse(OtherExpenses.text);
+        Total.text = TotalPrice.ToString();
+        OrderTotal = TotalPrice;
     }
     //---------------------------------------------------------------------
     public void ChangeWay(Toggle Tog)
