@@ -37,33 +37,33 @@ public class LoadProduct : MonoBehaviour
     /// </summary>
     public string GetChildMenu(string id)
     {
-        string parentid = string.Empty;
+        string childMenu = string.Empty;
         foreach (XmlNode node in GlobeClass.ProductMenuNodes)
         {
             if (node.Attributes["parentid"].Value == id)
             {
-                parentid = GetChildMenu(node.Attributes["tid"].Value);
+                childMenu = GetChildMenu(node.Attributes["tid"].Value);
                 break;
             }
         }
-        if (parentid == string.Empty)
+        if (childMenu == string.Empty)
         {
-            parentid = id;
+            childMenu = id;
         }
-        return parentid;
+        return childMenu;
     }
     private string GetTypeByID(string id)
     {
-        string parentid = string.Empty;
+        string protype = string.Empty;
         foreach (XmlNode node in GlobeClass.ProductMenuNodes)
         {
             if (node.Attributes["tid"].Value == id)
             {
-                parentid = node.Attributes["protype"].Value;
+                protype = node.Attributes["protype"].Value;
                 break;
             }
         }
-        return parentid;
+        return protype;
     }
 
     IEnumerator GetXiLie1()
@@ -409,8 +409,8 @@ public class LoadProduct : MonoBehaviour
     {
         // Item objects are named after their file name, so the parent's name rebuilds the file
         // path.
-        string name = GlobeClass.GetZDYHP_Path() + "/" + btn.transform.parent.name;
-        File.Delete(name);
+        string path = GlobeClass.GetZDYHP_Path() + "/" + btn.transform.parent.name;
+        File.Delete(path);
         Destroy(btn.transform.parent.gameObject);
         Resources.UnloadUnusedAssets();
     }
@@ -537,8 +537,8 @@ public class LoadProduct : MonoBehaviour
     }
     private void DeleteZJBDX_Click(Button btn)
     {
-        string name = GlobeClass.GetZJBDX_Path() + "/" + btn.transform.parent.name;
-        File.Delete(name);
+        string path = GlobeClass.GetZJBDX_Path() + "/" + btn.transform.parent.name;
+        File.Delete(path);
         Destroy(btn.transform.parent.gameObject);
         Resources.UnloadUnusedAssets();
     }
