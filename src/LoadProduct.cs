@@ -503,7 +503,7 @@ public class LoadProduct : MonoBehaviour
             }
             // The texture is read from the thumbnail sprite, which was built from the whole loaded
             // image; GetPixels requires that texture to be readable.
-            Texture2D FloorTexture = ((RectTransform)Tog.GetComponent<RectTransform>()).FindChild("ProductImage").GetComponent<Image>().sprite.texture;
+            Texture2D FloorTexture = Tog.GetComponent<RectTransform>().FindChild("ProductImage").GetComponent<Image>().sprite.texture;
             int w = FloorTexture.width;
             int h = FloorTexture.height;
             // A mipmapped RGB24 copy with trilinear filtering is made so the selected texture does
