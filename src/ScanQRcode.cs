@@ -15,11 +15,7 @@ public class ScanQRcode : MonoBehaviour
 	
 	Color32[] Picturecolor;
 
-	sbyte[] picData;
-
 	int W, H;
-
-	int x, y, z;
 
 	[System.NonSerialized]
 	public Quaternion baseRotation;
