@@ -81,7 +81,7 @@ public class ScanQRcode : MonoBehaviour
 		if (CameraTexture == null) 
 		{
 			CameraTexture = new WebCamTexture (600,600);
-			CameraTexture.anisoLevel = 0x10;
+			CameraTexture.anisoLevel = 16;
 			CameraTexture.requestedFPS = 30f;
 		}
 		
