@@ -323,13 +323,13 @@ public class JSQController : MonoBehaviour
                                         door_window_total += window_height * window_width * window_sum;
                                     }
                                     //总面积
-                                    float Proprietors = 2 * (house_long + house_width) * house_height;
+                                    float house_wall_area = 2 * (house_long + house_width) * house_height;
                                     // Openings must be smaller than the wall area, so the tile
                                     // count is always positive.
-                                    if (door_window_total < Proprietors)
+                                    if (door_window_total < house_wall_area)
                                     {
                                         //转板数量
-                                        float sum = (Proprietors - door_window_total) / (wall_height / 1000 * (wall_width / 1000));
+                                        float sum = (house_wall_area - door_window_total) / (wall_height / 1000 * (wall_width / 1000));
                                         if (sum % 1 > 0)
                                         {
                                             sum = Mathf.CeilToInt(sum);
