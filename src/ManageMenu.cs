@@ -321,27 +321,27 @@ public class ManageMenu : MonoBehaviour
 				yield break;
 			}
 
-			XmlDocument d = new XmlDocument();
+			XmlDocument doc = new XmlDocument();
 			// A null resolver keeps external entities and DTDs in the downloaded XML from being
 			// fetched.
-			d.XmlResolver = null;
-			d.LoadXml(w.text);
-			XmlNodeList Nodes = d.SelectNodes("EditionInformation/Edition");
+			doc.XmlResolver = null;
+			doc.LoadXml(w.text);
+			XmlNodeList Nodes = doc.SelectNodes("EditionInformation/Edition");
 			IEnumerator list = Nodes.GetEnumerator();
 			while (list.MoveNext())
 			{
-				XmlNode s = (XmlNode)list.Current;
+				XmlNode edition = (XmlNode)list.Current;
 				// Only the Edition whose name equals the current platform string is compared.
-				if (s.Attributes["name"].Value == Application.platform.ToString())
+				if (edition.Attributes["name"].Value == Application.platform.ToString())
 				{
 					// Versions compare part by part, whatever the locale, so "1.10" counts as higher than "1.9".
-					if (new Version(s.Attributes["version"].Value) > new Version(LoginController.ApplicationVersion))
+					if (new Version(edition.Attributes["version"].Value) > new Version(LoginController.ApplicationVersion))
 					{
 						UguiMessageBox.Show("Message", "New version found, update?", UguiMessageButtonStyle.OkAndCanel, (MessageButton) =>
 						{
 							if (MessageButton == UguiMessageButton.Btn_Left)
 							{
-								Application.OpenURL(s.Attributes["link"].Value);
+								Application.OpenURL(edition.Attributes["link"].Value);
 								// The app quits after opening the download link.
 								Application.Quit();
 							}
