@@ -76,8 +76,8 @@ public class uguiShowProduct : MonoBehaviour {
 	private void SetProductImageSize(float Swidth,float Sheight){
 		// height is the screen height measured in units where the screen is 1024 wide. For
 		// example, 1920x1080 gives 1024/1920 ≈ 0.533 and a height of 576.
-		float width = 1024f / Screen.width;
-		float height = Screen.height * width;
+		float widthRatio = 1024f / Screen.width;
+		float height = Screen.height * widthRatio;
 
 		// The picture keeps its own size only if it is smaller than 1024 x height on both axes.
 		// Otherwise it is set to exactly 1024 x height.
