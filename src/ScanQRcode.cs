@@ -15,11 +15,7 @@ public class ScanQRcode : MonoBehaviour
 	
 	Color32[] Picturecolor;
 
-	sbyte[] picData;
-
 	int W, H;
-
-	int x, y, z;
 
 	[System.NonSerialized]
 	public Quaternion baseRotation;
@@ -85,7 +81,7 @@ public class ScanQRcode : MonoBehaviour
 		if (CameraTexture == null) 
 		{
 			CameraTexture = new WebCamTexture (600,600);
-			CameraTexture.anisoLevel = 0x10;
+			CameraTexture.anisoLevel = 16;
 			CameraTexture.requestedFPS = 30f;
 		}
 		
