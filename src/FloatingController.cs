@@ -95,9 +95,9 @@ public class FloatingController : MonoBehaviour
 			JSObject obj = (JSObject)WebViewObject.GetComponent<Awesomium.Unity.WebUIComponent>().CreateGlobalJavascriptObject ("Unity");
 
 			obj.Bind ("LoadScene", false, OnJsClick);
-		}catch(System.Exception x)
+		}catch(System.Exception ex)
 		{
-			UguiMessageBox.Show("Message",x.Message);
+			UguiMessageBox.Show("Message",ex.Message);
 		}
 	}
 
