@@ -44,9 +44,9 @@ public class SquarePage : PageListBase
 		for (int i = 0; i < Items.Count; i++)
 		{
 			// Fills slots in order; Items must not exceed the slot count of GameObjectItems.
-			ModeItem temp = (ModeItem)Items[i];
+			ModeItem modeItem = (ModeItem)Items[i];
 
-			GameObjectItems[i].name = temp.Mode_Name;
+			GameObjectItems[i].name = modeItem.Mode_Name;
 			if (IsAll)
 			{
 				GameObjectItems[i].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -57,7 +57,7 @@ public class SquarePage : PageListBase
 			}
 			GameObjectItems[i].SetActive(true);
 
-			LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Mode_Ipath));
+			LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(modeItem.Mode_Ipath));
 			// Images load one at a time, and a failed load leaves the slot with no texture.
 			yield return LoadTexture;
 			if (string.IsNullOrEmpty(LoadTexture.error))
@@ -78,8 +78,8 @@ public class SquarePage : PageListBase
 		if (UserDataHelper.GetModeSumByType(((ModeItem)Items[0]).Mode_Type) < 50)//每种类型下的模型，最大数量不能超过50张
 		{
 			int index = GetIndexInItems(Item);
-			ModeItem temp = (ModeItem)Items[index];
-			if (UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+			ModeItem modeItem = (ModeItem)Items[index];
+			if (UserDataHelper.InsertMode(modeItem.Mode_Name, modeItem.Mode_Type))
 			{
 				// The slot is removed only after the database insert succeeds.
 				DeleteItem(Item);
@@ -111,11 +111,11 @@ public class SquarePage : PageListBase
 				if (MessageButton == UguiMessageButton.Btn_Left)
 				{
 					int index = GetIndexInItems(Item);
-					ModeItem temp = (ModeItem)Items[index];
-					UserDataHelper.DeleteModeByName(temp.Mode_Name);
+					ModeItem modeItem = (ModeItem)Items[index];
+					UserDataHelper.DeleteModeByName(modeItem.Mode_Name);
 					// Success is checked by asking whether the name still exists, since the delete
 					// call returns nothing.
-					if (!UserDataHelper.ExistsModeByName(temp.Mode_Name))
+					if (!UserDataHelper.ExistsModeByName(modeItem.Mode_Name))
 					{
 						DeleteItem(Item);
 					}
@@ -176,10 +176,10 @@ public class SquarePage : PageListBase
 
 	IEnumerator IDeleteUpdateItems(int ItemIndex)
 	{
-		ModeItem temp = (ModeItem)Items[ItemIndex];
+		ModeItem modeItem = (ModeItem)Items[ItemIndex];
 		// Fills the freed last slot with the next item beyond the page and loads its image from
 		// disk.
-		GameObjectItems[pageItems - 1].name = temp.Mode_Name;
+		GameObjectItems[pageItems - 1].name = modeItem.Mode_Name;
 		if (IsAll)
 		{
 			GameObjectItems[pageItems - 1].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -189,7 +189,7 @@ public class SquarePage : PageListBase
 			GameObjectItems[pageItems - 1].transform.Find("DeleteBtn").gameObject.SetActive(true);
 		}
 		GameObjectItems[pageItems - 1].SetActive(true);
-		WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Mode_Ipath));
+		WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(modeItem.Mode_Ipath));
 		yield return LoadTexture;
 		if (string.IsNullOrEmpty(LoadTexture.error))
 		{
