@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class LoadTextAnim : MonoBehaviour
 {
     private string Loadtext = "CYRONIA VISION is trying to load";
-    private float shotIndex;
+    private float elapsedTime;
  
     void Start()
     {
@@ -13,28 +13,28 @@ public class LoadTextAnim : MonoBehaviour
  
     void Update()
     {
-        shotIndex += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
         // Each half-second band adds one dot, e.g. 1.2 seconds in gives two dots.
-        if(shotIndex > 0 && shotIndex < 0.5f)
+        if(elapsedTime > 0 && elapsedTime < 0.5f)
         {
             GetComponent<Text>().text = Loadtext;
         }
-        else if(shotIndex >= 0.5f && shotIndex < 1.0f)
+        else if(elapsedTime >= 0.5f && elapsedTime < 1.0f)
         {
             GetComponent<Text>().text =Loadtext+".";
         }
-        else if(shotIndex >= 1.0f && shotIndex < 1.5f)
+        else if(elapsedTime >= 1.0f && elapsedTime < 1.5f)
         {
             GetComponent<Text>().text =Loadtext+"..";
         }
-        else if(shotIndex >= 1.5f && shotIndex < 2f)
+        else if(elapsedTime >= 1.5f && elapsedTime < 2f)
         {
             GetComponent<Text>().text =Loadtext+"...";
         } 
-        else if(shotIndex >= 2f){
+        else if(elapsedTime >= 2f){
             // The reset frame shows no change, and the next frame lands in the first band,
             // restarting the cycle.
-            shotIndex = 0;  
+            elapsedTime = 0;  
         }
     }
 }
