@@ -38,9 +38,9 @@ public class PhoneShare : MonoBehaviour
 
 	public static void Show(UnityAction<string> callback)
 	{
-		GameObject PC = Instantiate (Resources.Load ("Share/PhoneShareCanvas")) as GameObject;
+		GameObject PhoneShareCanvas = Instantiate (Resources.Load ("Share/PhoneShareCanvas")) as GameObject;
 
-		PC.GetComponent<PhoneShare> ().CallBack = callback;
+		PhoneShareCanvas.GetComponent<PhoneShare> ().CallBack = callback;
 	}
 
 	/// <summary>
