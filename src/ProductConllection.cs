@@ -65,11 +65,11 @@ public class ProductConllection : MonoBehaviour {
 		// Waits one frame so the layout sizes below are already computed.
 		yield return null;
 		
-		float WidthHeigh = SVG.GetComponent<RectTransform> ().rect.height;
+		float ViewHeight = SVG.GetComponent<RectTransform> ().rect.height;
 		Vector2 CS = List.GetComponent<GridLayoutGroup> ().cellSize;
 		// Number of cells that fit in one view. For example, a 600 height with a 200 cell height
 		// and 3 columns gives 9. Scrolling is turned on once that many items exist.
-		float sum = (WidthHeigh/CS.y) * List.GetComponent<GridLayoutGroup> ().constraintCount;
+		float sum = (ViewHeight/CS.y) * List.GetComponent<GridLayoutGroup> ().constraintCount;
 
 		// Filled once from the product XML; a repeated cid would make Add throw.
 		if (ProductList.Count == 0)
