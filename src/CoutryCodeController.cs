@@ -41,7 +41,7 @@ public class CoutryCodeController : MonoBehaviour
 			if (parts.Length == 2)
 			{
 				string text = IsShowName ? parts[0] + " +" + parts[1] : "+" + parts[1];
-				GameObject item = Instantiate(ItemBase) as GameObject;
+				GameObject item = Instantiate(ItemBase);
 				item.name = parts[1];
 				item.transform.Find("Text").GetComponent<Text>().text = parts[0] + " +" + parts[1];
 				item.transform.SetParent(List, false);
