@@ -58,10 +58,9 @@ public class DownSceneController : MonoBehaviour
 				go.transform.SetParent(DownList, false);
 				go.transform.localScale = new Vector3(1, 1, 1);
 				string Url = node.Attributes["url"].Value;
-				GameObject Item = go;
 				go.transform.FindChild("DownBtn").GetComponent<ButtonClick>().ButtonOnClick += delegate(Button Btn)
 				{
-					StartCoroutine(DownScene(Item, Url, SavePath));
+					StartCoroutine(DownScene(go, Url, SavePath));
 				};
 			}
 		}
