@@ -73,14 +73,14 @@ public class PlanController : MonoBehaviour
 	{
 		// The screen is read once the frame is rendered, as DIYShare's screenshot does.
 		yield return new WaitForEndOfFrame();
-		Texture2D t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-		t.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
+		Texture2D Screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		Screenshot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
 
 		DateTime now = DateTime.Now;
 		string PlanName = now.ToString("yyyyMMddHHmmss");
 		string PlanPath = GlobeClass.GetUser_FilePath() + "/Plan/" + PlanName;
 		Directory.CreateDirectory(PlanPath);
-		File.WriteAllBytes(PlanPath + "/SceneImage.jpg", t.EncodeToJPG(90));
+		File.WriteAllBytes(PlanPath + "/SceneImage.jpg", Screenshot.EncodeToJPG(90));
 		File.WriteAllText(PlanPath + "/paving.xml", CreatPavingString());
 		UserDataHelper.InsertPlan(PlanName, SceneNumber, now.ToString("yyyy-MM-dd HH:mm"));
 		OrderController.Init.SetOrderInformation(PlanName, SceneNumber, PlanPath);
