@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 9: the small components and public calls that have no screen of their own.</summary>
+/// <summary>The small components and public calls that have no screen of their own.</summary>
 public class ComponentTests : AppTest
 {
 	static T Make<T>(string name, string text) where T : MonoBehaviour

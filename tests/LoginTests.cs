@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4: the jobs of LoginController in the example's Login scene.</summary>
+/// <summary>The jobs of LoginController in the example's Login scene.</summary>
 public class LoginTests : AppTest
 {
 	const string DemoTel = "13800000000";

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the Manage scene's jobs, from sign-in and the main menu's Manage button.</summary>
+/// <summary>The Manage scene's jobs, from sign-in and the main menu's Manage button.</summary>
 public class ManageTests : AppTest
 {
 	readonly string version = LoginController.ApplicationVersion, url = LoginController.NetWorkUrl;

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the PeiZhuan scene (scene browser) and what runs beside every scene.</summary>
+/// <summary>The PeiZhuan scene (scene browser) and what runs beside every scene.</summary>
 public class PeiZhuanTests : AppTest
 {
 	public PeiZhuanTests()

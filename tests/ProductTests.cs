@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 6: the Product scene's jobs, reached by signing in and the main menu's Product button.</summary>
+/// <summary>The Product scene's jobs, reached by signing in and the main menu's Product button.</summary>
 public class ProductTests : AppTest
 {
 	void OpenProduct()

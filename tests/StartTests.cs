@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Issue 2: the Login scene opens from the example's start and its first checks answer.</summary>
+/// <summary>The Login scene opens from the example's start and its first checks answer.</summary>
 public class StartTests : AppTest
 {
 	[Fact]
