@@ -51,11 +51,11 @@ public class DIYShare : MonoBehaviour
 
         int Texturewidth = Screen.width;
         int Textureheight = Screen.height;
-        Texture2D screenshot = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false);
-        screenshot.ReadPixels(new Rect(0f, 0f, Texturewidth, Textureheight), 0, 0, false);
+        Texture2D Screenshot = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false);
+        Screenshot.ReadPixels(new Rect(0f, 0f, Texturewidth, Textureheight), 0, 0, false);
 
         string ImagePath = GlobeClass.GetUser_FilePath() + "/SceneImage.jpg";
-        System.IO.File.WriteAllBytes(ImagePath, screenshot.EncodeToJPG(90));
+        System.IO.File.WriteAllBytes(ImagePath, Screenshot.EncodeToJPG(90));
 
         if (LocationShow)
         {

@@ -284,7 +284,7 @@ public class LoadProduct : MonoBehaviour
 
     IEnumerator GetZDYHP()
     {
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = false;
+        ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = false;
         // The grid is disabled a frame before reading the directory so it does not lay out while
         // the list is being replaced.
         yield return 0;
@@ -319,7 +319,7 @@ public class LoadProduct : MonoBehaviour
                             go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                             go.GetComponent<Toggle>().isOn = false;
                             go.GetComponent<Toggle>().group = ProductList.GetComponent<ToggleGroup>();
-                            go.GetComponent<ProductDrag>().ParentScrollRect = ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>();
+                            go.GetComponent<ProductDrag>().ParentScrollRect = ProductList.transform.parent.parent.GetComponent<ScrollRect>();
                             go.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(ZDYHP_Click);
                             go.GetComponent<RectTransform>().FindChild("DeleteBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(DeleteZDYHP_Click);
                             // Clearing the local reference lets Resources.UnloadUnusedAssets,
@@ -437,7 +437,7 @@ public class LoadProduct : MonoBehaviour
     }
     IEnumerator GetZJBDX()
     {
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = false;
+        ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = false;
         yield return null;
         DirectoryInfo dir = new DirectoryInfo(GlobeClass.GetZJBDX_Path());
         FileInfo[] images = dir.GetFiles();
@@ -465,7 +465,7 @@ public class LoadProduct : MonoBehaviour
                             go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                             go.GetComponent<Toggle>().isOn = false;
                             go.GetComponent<Toggle>().group = ProductList.GetComponent<ToggleGroup>();
-                            go.GetComponent<ProductDrag>().ParentScrollRect = ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>();
+                            go.GetComponent<ProductDrag>().ParentScrollRect = ProductList.transform.parent.parent.GetComponent<ScrollRect>();
                             go.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(ZJBDX_Click);
                             go.GetComponent<RectTransform>().FindChild("DeleteBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(DeleteZJBDX_Click);
                             Tex = null;
@@ -561,8 +561,8 @@ public class LoadProduct : MonoBehaviour
     IEnumerator GetProduct(string parentid)
     {
         ClearList(ProductList);
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = false;
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>().velocity = Vector2.zero;
+        ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = false;
+        ProductList.transform.parent.parent.GetComponent<ScrollRect>().velocity = Vector2.zero;
         ProductList.anchoredPosition = new Vector2(ProductList.anchoredPosition.x, 0);
         bool IsBreak = false;
         foreach (XmlNode node in GlobeClass.ProductNodes) {
@@ -585,7 +585,7 @@ public class LoadProduct : MonoBehaviour
                     ProductObject.GetComponent<RectTransform>().SetParent(ProductList, false);
                     ProductObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                     ProductObject.GetComponent<Toggle>().isOn = false;
-                    ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>();
+                    ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ProductList.transform.parent.parent.GetComponent<ScrollRect>();
                     ProductObject.GetComponent<Toggle>().group = ProductList.GetComponent<ToggleGroup>();
                     ProductObject.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(Product_Click);
                 }
@@ -618,7 +618,7 @@ public class LoadProduct : MonoBehaviour
                             ProductObject.GetComponent<RectTransform>().SetParent(ProductList, false);
                             ProductObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                             ProductObject.GetComponent<Toggle>().isOn = false;
-                            ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>();
+                            ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ProductList.transform.parent.parent.GetComponent<ScrollRect>();
                             ProductObject.GetComponent<Toggle>().group = ProductList.GetComponent<ToggleGroup>();
                             ProductObject.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(Product_Click);
                             // The grid component is enabled once the eighth item exists; lists
@@ -626,7 +626,7 @@ public class LoadProduct : MonoBehaviour
                             // loop stopped early.
                             if (ProductList.childCount == 8)
                             {
-                                ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = true;
+                                ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = true;
                             }
                             yield return null;
                         }
@@ -641,9 +641,9 @@ public class LoadProduct : MonoBehaviour
         }
         // Enables the grid for short lists that never reached eight items, but not when the
         // listing was abandoned because the series changed.
-        if (!((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled && !IsBreak)
+        if (!ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled && !IsBreak)
         {
-            ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = true;
+            ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = true;
         }
         // ProductId is a one-shot filter and is reset after each listing, including listings that
         // matched nothing.
@@ -848,8 +848,8 @@ public class LoadProduct : MonoBehaviour
     IEnumerator GetSelectProduct(string SelectText)
     {
         ClearList(ProductList);
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = false;
-        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>().velocity = Vector2.zero;
+        ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = false;
+        ProductList.transform.parent.parent.GetComponent<ScrollRect>().velocity = Vector2.zero;
         ProductList.anchoredPosition = new Vector2(ProductList.anchoredPosition.x, 0);
         bool IsBreak = false;
         string parentid = XilieName;
@@ -880,12 +880,12 @@ public class LoadProduct : MonoBehaviour
                     ProductObject.GetComponent<RectTransform>().SetParent(ProductList, false);
                     ProductObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                     ProductObject.GetComponent<Toggle>().isOn = false;
-                    ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollRect>();
+                    ProductObject.GetComponent<ProductDrag>().ParentScrollRect = ProductList.transform.parent.parent.GetComponent<ScrollRect>();
                     ProductObject.GetComponent<Toggle>().group = ProductList.GetComponent<ToggleGroup>();
                     ProductObject.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(Product_Click);
                     if (ProductList.childCount == 8)
                     {
-                        ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = true;
+                        ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = true;
                     }
                     yield return null;
                 }
@@ -896,9 +896,9 @@ public class LoadProduct : MonoBehaviour
                 break;
             }
         }
-        if (!((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled && !IsBreak)
+        if (!ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled && !IsBreak)
         {
-            ((RectTransform)ProductList.transform.parent.parent).GetComponent<ScrollViewGrid>().enabled = true;
+            ProductList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled = true;
         }
     }
 }

@@ -50,15 +50,15 @@ public class PlanPage : PageListBase
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			PlanItem temp = (PlanItem)Items[i];
+			PlanItem planItem = (PlanItem)Items[i];
 			GameObject slot = GameObjectItems[i];
-			slot.name = temp.Id;
-			slot.transform.Find("PlanName").GetComponent<Text>().text = temp.Plan_Name;
-			slot.transform.Find("SceneNumber").GetComponent<Text>().text = temp.Scene_Number;
-			slot.transform.Find("PlanTime").GetComponent<Text>().text = temp.Plan_Time;
+			slot.name = planItem.Id;
+			slot.transform.Find("PlanName").GetComponent<Text>().text = planItem.Plan_Name;
+			slot.transform.Find("SceneNumber").GetComponent<Text>().text = planItem.Scene_Number;
+			slot.transform.Find("PlanTime").GetComponent<Text>().text = planItem.Plan_Time;
 			slot.SetActive(true);
 
-			WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Image_Path + "/SceneImage.jpg"));
+			WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(planItem.Image_Path + "/SceneImage.jpg"));
 			yield return LoadTexture;
 			if (string.IsNullOrEmpty(LoadTexture.error))
 			{
@@ -73,9 +73,9 @@ public class PlanPage : PageListBase
 	/// </summary>
 	void Order_Click(GameObject slot)
 	{
-		PlanItem temp = (PlanItem)Items[GetIndexInItems(slot)];
+		PlanItem planItem = (PlanItem)Items[GetIndexInItems(slot)];
 		ManageOrderController order = ManageOrderController.Init;
 		order.PlanWindows.gameObject.SetActive(false);
-		order.SetOrderInformation(temp.Plan_Name, temp.Scene_Number, temp.Image_Path);
+		order.SetOrderInformation(planItem.Plan_Name, planItem.Scene_Number, planItem.Image_Path);
 	}
 }

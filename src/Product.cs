@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;

@@ -35,14 +35,14 @@ public class ProductPage : PageListBase
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			ProductInformation temp = (ProductInformation)Items[i];
+			ProductInformation productItem = (ProductInformation)Items[i];
 			GameObject slot = GameObjectItems[i];
-			slot.name = temp.Product_ID;
-			slot.transform.Find("Name").GetComponent<Text>().text = temp.Product_Name;
+			slot.name = productItem.Product_ID;
+			slot.transform.Find("Name").GetComponent<Text>().text = productItem.Product_Name;
 			slot.SetActive(true);
 
 			// Product_Path is already a "file://" URL.
-			WWW LoadTexture = new WWW(temp.Product_Path);
+			WWW LoadTexture = new WWW(productItem.Product_Path);
 			yield return LoadTexture;
 			if (string.IsNullOrEmpty(LoadTexture.error))
 			{

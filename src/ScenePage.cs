@@ -37,16 +37,16 @@ public class ScenePage : PageListBase
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			SceneInformation temp = (SceneInformation)Items[i];
+			SceneInformation sceneItem = (SceneInformation)Items[i];
 			GameObject slot = GameObjectItems[i];
-			slot.name = temp.Scene_ID;
-			slot.transform.Find("Number").GetComponent<Text>().text = temp.Scene_Number;
-			slot.transform.Find("Tour").gameObject.SetActive(temp.Istour == "1");
-			slot.transform.Find("Down").gameObject.SetActive(Type == "AllScene" && !File.Exists(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path));
+			slot.name = sceneItem.Scene_ID;
+			slot.transform.Find("Number").GetComponent<Text>().text = sceneItem.Scene_Number;
+			slot.transform.Find("Tour").gameObject.SetActive(sceneItem.Istour == "1");
+			slot.transform.Find("Down").gameObject.SetActive(Type == "AllScene" && !File.Exists(GlobeClass.GetApp_FilePath() + "/" + sceneItem.Scene_Path));
 			slot.SetActive(true);
 
 			// scene_image is a path under the app's file folder, like scene_path.
-			WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Image));
+			WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetApp_FilePath() + "/" + sceneItem.Scene_Image));
 			yield return LoadTexture;
 			if (string.IsNullOrEmpty(LoadTexture.error))
 			{
@@ -58,8 +58,8 @@ public class ScenePage : PageListBase
 
 	void Scene_Click(GameObject slot)
 	{
-		SceneInformation temp = (SceneInformation)Items[GetIndexInItems(slot)];
-		string path = GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path;
+		SceneInformation sceneItem = (SceneInformation)Items[GetIndexInItems(slot)];
+		string path = GlobeClass.GetApp_FilePath() + "/" + sceneItem.Scene_Path;
 		if (!File.Exists(path))
 		{
 			UguiMessageBox.Show("Message", "This scene is not downloaded yet, download it now?", UguiMessageButtonStyle.OkAndCanel, Ubtn =>
@@ -84,8 +84,8 @@ public class ScenePage : PageListBase
 			UguiMessageBox.Show("Message", "The scene file is damaged, please download it again");
 			return;
 		}
-		SendMessageToServer.SendSceneMessage(temp.Scene_ID);
-		PlanController.SceneNumber = temp.Scene_Number;
+		SendMessageToServer.SendSceneMessage(sceneItem.Scene_ID);
+		PlanController.SceneNumber = sceneItem.Scene_Number;
 		SceneManager.LoadScene(Path.GetFileNameWithoutExtension(PeiZhuanController.SceneTemp.GetAllScenePaths()[0]));
 	}
 }
