@@ -21,8 +21,6 @@ public class UguiMessageBox : MonoBehaviour
 	public GameObject ButtonListDouble;
 	public GameObject ButtonListOne;
 
-	bool IsHideWebview;
-
 	public void ShowBox(string title,string message,UguiMessageButtonStyle messagebuttonStyle)
 	{
 		// A waiting box that is still open is closed so it does not cover this message.
