@@ -40,7 +40,7 @@ public abstract class AppTest : IDisposable
 		GlobeClass.SceneTypeNodes = null;
 		GlobeClass.SceneClicks.Clear();
 		Player.Settle = 0.3f;
-		Player.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scenes"));
+		Player.Start(Path.Combine(Path.GetDirectoryName(typeof(AppTest).Assembly.Location), "scenes"));
 	}
 
 	/// <summary>Runs typed commands, one a line, as the example does; returns their output.</summary>

@@ -403,7 +403,7 @@ public class PavingTests : AppTest
 		string second = UserDataHelper.GetPlan().Rows[0]["plan_name"].ToString();
 		// The paving scene has no way back to the menu: the app is started again on the same data.
 		StandIn.Reset();
-		Player.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scenes"));
+		Player.Start(Path.Combine(Path.GetDirectoryName(typeof(AppTest).Assembly.Location), "scenes"));
 		Run("type LoginWindows/UserNameInputField demo", "type LoginWindows/PassWordInputField demo123", "call LoginController.Login_Click");
 		WaitFor(delegate { return Run("show").Contains("Do you need to synchronize server data?"); }, 10);
 		Run("click CanelButton", "wait 0.5");
