@@ -127,9 +127,10 @@ public class OrderController : MonoBehaviour
     /// </summary>
     public void OtherExpensesEndEdit()
     {
-        // An empty field is set to "0" before totalling so the parse in CalculateTotal has a
-        // number to read.
-        if (OtherExpenses.text == string.Empty)
+        // A field that holds no number (empty, "." or "-") is set to "0" before totalling so the
+        // parse in CalculateTotal has a number to read.
+        float expenses;
+        if (!float.TryParse(OtherExpenses.text, out expenses))
         {
             OtherExpenses.text = "0";
         }

@@ -365,6 +365,8 @@ public class PavingTests : AppTest
 		OrderProduct row = Player.Find("List/P1001").GetComponent<OrderProduct>();
 		row.PriceInput.onEndEdit.Invoke("2.5");
 		row.SumInput.onEndEdit.Invoke("4");
+		Run("type ExpensesInputField .");
+		Assert.Contains("ExpensesInputField: 0\n", Run("show"));
 		Run("type ExpensesInputField 10");
 		Assert.Contains("TotalText: 20", Run("show"));
 
