@@ -545,6 +545,7 @@ public class LoadProduct : MonoBehaviour
 
     public void RefreshZJBDX() {
         XilieName = "ZJBDX";
+        StopCoroutine("GetZJBDX");
         StartCoroutine("GetZJBDX");
     }
 
